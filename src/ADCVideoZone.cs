@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds a video zone id together with its zone type.
+/// </summary>
+public class ADCVideoZone {
+
+	public ADCVideoZoneType zoneType;
+	public string zoneId  = string.Empty;
+
+	public ADCVideoZone(string newZoneId,ADCVideoZoneType newVideoZoneType) {
+		zoneId = newZoneId;
+		zoneType = newVideoZoneType;
+	}
+	
+}
