@@ -58,8 +58,8 @@ public class ArcadeScoreAnimation : MonoBehaviour {
 		Score.text = "[ffffff]"+0;
 		Streak.text = Cool.text = Great.text = Perfect.text = "[00ffff]"+0;
 		Balance.text = "[00ffff]"+GameData.Instance.data.Balance.ToString("#,##0");
-		balanceTween = GameData.Instance.data.Balance;
-		gainedBalanceTween = GameStageController.Instance.GainedBalance;
+		balanceTween = (float)GameData.Instance.data.Balance;
+		gainedBalanceTween = (float)GameStageController.Instance.GainedBalance;
 		GainedBalance.text = "[999999]( +   [00ffff]" + GameStageController.Instance.GainedBalance.ToString("#,##0") + " [999999])";
 	}
 	public void showPlay(){
@@ -96,13 +96,13 @@ public class ArcadeScoreAnimation : MonoBehaviour {
 		// t is normalised, rising by deltaTime/0.8 per frame, so the count runs about 0.8 s
 		// whatever the frame rate; Lerp clamps t above 1.
 		while (t < dur) {
-			float newA =  Mathf.Lerp(balanceTween, GameData.Instance.data.Balance, t);
+			float newA =  Mathf.Lerp(balanceTween, (float)GameData.Instance.data.Balance, t);
 			float newB =  Mathf.Lerp(gainedBalanceTween, 0, t);
 			float newStreak = Mathf.Lerp(0, GameStageController.Instance.maxPerfectStreak, t); 
 			float newPerfect = Mathf.Lerp(0, GameStageController.Instance.perfectCount, t); 
 			float newGreat = Mathf.Lerp(0, GameStageController.Instance.greatCount, t); 
 			float newCool = Mathf.Lerp(0, GameStageController.Instance.coolCount, t); 
-			float newScore = Mathf.Lerp(0, GameStageController.Instance.GainedBalance, t); 
+			float newScore = Mathf.Lerp(0, (float)GameStageController.Instance.GainedBalance, t); 
 			Balance.text = "[00ffff]" + newA.ToString("#,##0");
 			GainedBalance.text = "[00ffff]" + newB.ToString("#,##0") + " [999999])";
 			Streak.text = "[00ffff]" + newStreak.ToString("#,##0");

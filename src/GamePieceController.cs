@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 public class GamePieceController : MonoBehaviour {
+	public const int MAX_CHECKER = 9;
 	public int order, current, num;
 	public List<Transform> checker;
 	[HideInInspector]

@@ -240,13 +240,13 @@ public class GoToStage : MonoBehaviour {
 		GameObjectHelper.Instance.DummyLinePanel.localPosition= new Vector3(750,1050,0);
 		GameObjectHelper.Instance.CheckerPanel.localPosition= new Vector3(750,1050,0);
 
-		// Stages below 13 are moved down 100 units on LowResIpad and 50 units on iPhone4.
+		// Stages below 13 are moved down 100 units on iPad and 50 units on iPhone4.
 		if(GameStageController.Instance.stageNumber < 13)
 		{
 	
 			int patchLevel = 0;
 			
-			if(GameObjectHelper.Instance.deviceType == DeviceResolution.LowResIpad)
+			if(GameObjectHelper.Instance.deviceType == DeviceResolution.iPad)
 				patchLevel = -100;
 			else if(GameObjectHelper.Instance.deviceType == DeviceResolution.iPhone4)
 				patchLevel = -50;
@@ -334,7 +334,7 @@ public class GoToStage : MonoBehaviour {
 		// example, 4 columns give 1320.
 		int maxboardsize = 0;
 		
-		if(GameObjectHelper.Instance.deviceType == DeviceResolution.LowResIpad || GameObjectHelper.Instance.deviceType == DeviceResolution.iPhone4)
+		if(GameObjectHelper.Instance.deviceType == DeviceResolution.iPad || GameObjectHelper.Instance.deviceType == DeviceResolution.iPhone4)
 		{
 			maxboardsize = 4;
 		}
@@ -344,7 +344,7 @@ public class GoToStage : MonoBehaviour {
 		}
 		
 		
-		if(ArcadeGenerator.Instance.stageSize.x < maxboardsize && ArcadeGenerator.Instance.stageSize.y < maxboardsize && GameObjectHelper.Instance.deviceType !=DeviceResolution.LowResIpad)
+		if(ArcadeGenerator.Instance.stageSize.x < maxboardsize && ArcadeGenerator.Instance.stageSize.y < maxboardsize && GameObjectHelper.Instance.deviceType !=DeviceResolution.iPad)
 		{
 			float newpos =  ArcadeGenerator.Instance.stageSize.x < 3 ? 990f : ArcadeGenerator.Instance.stageSize.x * 330f; 
 			
@@ -358,7 +358,7 @@ public class GoToStage : MonoBehaviour {
 			
 			GameObjectHelper.Instance.TweenPiecePanel(newpos);
 		}
-		else if(ArcadeGenerator.Instance.stageSize.x == ArcadeGenerator.Instance.stageSize.y && GameObjectHelper.Instance.deviceType !=DeviceResolution.LowResIpad)
+		else if(ArcadeGenerator.Instance.stageSize.x == ArcadeGenerator.Instance.stageSize.y && GameObjectHelper.Instance.deviceType !=DeviceResolution.iPad)
 		{
 			// 5x5 patch for everything except iPad
 			float newpos =  ArcadeGenerator.Instance.stageSize.x < 3 ? 990f : ArcadeGenerator.Instance.stageSize.x * 330f; 
@@ -412,7 +412,7 @@ public class GoToStage : MonoBehaviour {
 		
 		int maxboardsize = 0;
 		
-		if(GameObjectHelper.Instance.deviceType == DeviceResolution.LowResIpad || GameObjectHelper.Instance.deviceType == DeviceResolution.iPhone4)
+		if(GameObjectHelper.Instance.deviceType == DeviceResolution.iPad || GameObjectHelper.Instance.deviceType == DeviceResolution.iPhone4)
 		{
 			maxboardsize = 4;
 		}
@@ -424,7 +424,7 @@ public class GoToStage : MonoBehaviour {
 		
 		// This first check uses GameStageController.stageNumber, while the branches below use this
 		// button's stagenumber. OnClick makes them the same.
-		if(GameStageController.Instance.stageList.stageDefinition[GameStageController.Instance.stageNumber].stageSize.x < maxboardsize && GameStageController.Instance.stageList.stageDefinition[GameStageController.Instance.stageNumber].stageSize.y < maxboardsize && GameObjectHelper.Instance.deviceType !=DeviceResolution.LowResIpad)
+		if(GameStageController.Instance.stageList.stageDefinition[GameStageController.Instance.stageNumber].stageSize.x < maxboardsize && GameStageController.Instance.stageList.stageDefinition[GameStageController.Instance.stageNumber].stageSize.y < maxboardsize && GameObjectHelper.Instance.deviceType !=DeviceResolution.iPad)
 		{
 			float newpos =  GameStageController.Instance.stageList.stageDefinition[stagenumber].stageSize.x < 3 ? 990f : GameStageController.Instance.stageList.stageDefinition[stagenumber].stageSize.x * 330f; //break overlap 3x3 (1320/4)*3
 			
@@ -439,7 +439,7 @@ public class GoToStage : MonoBehaviour {
 			
 			GameObjectHelper.Instance.TweenPiecePanel(newpos);
 		}
-		else if(GameStageController.Instance.stageList.stageDefinition[stagenumber].stageSize.x == GameStageController.Instance.stageList.stageDefinition[stagenumber].stageSize.y && GameObjectHelper.Instance.deviceType !=DeviceResolution.LowResIpad)
+		else if(GameStageController.Instance.stageList.stageDefinition[stagenumber].stageSize.x == GameStageController.Instance.stageList.stageDefinition[stagenumber].stageSize.y && GameObjectHelper.Instance.deviceType !=DeviceResolution.iPad)
 		{
 			// 5x5 patch for everything except iPad
 			float newpos =  GameStageController.Instance.stageList.stageDefinition[stagenumber].stageSize.x < 3 ? 990f : GameStageController.Instance.stageList.stageDefinition[stagenumber].stageSize.x * 330f; //break overlap 3x3 (1320/4)*3

@@ -10,7 +10,7 @@ using LitJson;
 
 public class REST {
     private const string secret_key = "YOUR_SECRET_KEY";
-    public const string host = "http://api.game-server.example";
+    public static readonly string host = Environment.GetEnvironmentVariable ("GAME_SERVER") ?? "http://api.game-server.example";
 
     public int Timeout = 5000;
 

@@ -72,7 +72,7 @@ public enum AndroidMonth {
 
 
 #region ***** Ads Manager *****
-public enum AdLocation{ Auto, Scoreboard, Store, StoreCash, Repeat, InsufficientMoney }
+public enum AdLocation{ Auto, Scoreboard, Store, StoreCash, Repeat, InsufficientMoney, VirtualCurrency1 }
 /// <summary>
 /// Ordinals follow declaration order, and NONE is last. Inserting before it changes stored or cast
 /// values.
@@ -123,6 +123,12 @@ public enum DeviceResolution { iPad, iPhone4, iPhone5 }
 
 
 #region ***** Game *****
+public enum GameState { TITLE, MAINMENU, SET_SELECTION, STAGE_SELECTION, ARCADEHOME, ARCADELEADERBOARD, ARCADESCOREBOARD, ARCADETUTORIAL, ZENHOME,
+    IN_GAME, PLAY, POWERUP, OPTION, CONFIRM_OPTION, CREDITS, ACHIEVEMENT, STORE, STORECASH, PopUp, SALE, SALEDOUBLER, NOTIFARCADE,
+    NOTIFARCADEHIGHSCORE, INSUFPOP, SCOREBOARD, SOCIAL, OGURY, CB, NONE }
+public enum GameMode { Classic, Arcade, Zen }
+public enum SocialType { Facebook, Google, Twitter }
+public enum HTTPMethod { GET, POST }
 #endregion
 
 

@@ -1,0 +1,183 @@
+using UnityEngine;
+
+// Arcade and zen homes, the in-game bar (items, options), score boards, the generator.
+public static partial class GameScene {
+    static GoToStageArcade playArcade;
+    static GoToStageZen playZen;
+
+    static void BuildArcade() {
+        var arcade = Go("ArcadePanel", ui);
+        goh.ArcadePanel = arcade;
+        var home = Go("HomeArcade", arcade.transform, typeof(UIPanel), typeof(TweenAlpha));
+        goh.HomeArcade = home;
+        goh.HomeAlpha = home.Get<TweenAlpha>();
+        var title = Add<UILabel>("Title", home.transform, typeof(TweenPosition), typeof(TweenAlpha));
+        title.text = "Arcade";
+        playArcade = Button<GoToStageArcade>("PlayZ", home.transform, -950, "Play");
+        playArcade.gameObject.AddComponent<TweenPosition>();
+        playArcade.outlineScale = Add<TweenScale>("Outline", playArcade.transform, typeof(TweenAlpha), typeof(UISprite));
+        playArcade.outlineAlpha = playArcade.outlineScale.Get<TweenAlpha>();
+        var boardPanel = Add<UIWidget>("Board", home.transform, typeof(TweenPosition), typeof(TweenAlpha));
+        Add<UILabel>("LastLabel", boardPanel.transform).text = "Last";
+        goh.lastScore = Add<UILabel>("LastScore", boardPanel.transform);
+        Add<UILabel>("BestLabel", boardPanel.transform).text = "Best";
+        goh.bestScore = Add<UILabel>("BestScore", boardPanel.transform);
+        goh.arcadeLock = Add<UISprite>("ArcadeLock", goh.Container.transform.FindChild("Arcade"));
+        foreach (var c in new[] { classicCircle, arcadeCircle, zenCircle }) {
+            MenuTweens(c);
+            c.SetSelection = goh.setSelection;
+            c.arcTitlePos = title.Get<TweenPosition>();
+            c.arcTitleAlpha = title.Get<TweenAlpha>();
+            c.arcPlayPos = playArcade.Get<TweenPosition>();
+            c.arcPlayAlpha = playArcade.Get<TweenAlpha>();
+            c.boardPos = boardPanel.Get<TweenPosition>();
+            c.boardAlpha = boardPanel.Get<TweenAlpha>();
+        }
+        var back = Button<BackToMainMenu>("Back", ui, 850);
+        goh.backToMainMenu = back;
+        goh.BackButton = back.Get<TweenAlpha>();
+        back.Play = classicCircle.transform;
+        back.Store = zenCircle.transform;
+        back.Arc = arcadeCircle.transform;
+        back.RealStoreAlpha = goh.Container.transform.FindChild("Store").Get<TweenAlpha>();
+        back.arcPlayAlpha = playArcade.Get<TweenAlpha>();
+        back.arcPlayPos = playArcade.Get<TweenPosition>();
+        back.boardAlpha = boardPanel.Get<TweenAlpha>();
+        back.boardPos = boardPanel.Get<TweenPosition>();
+
+        // leaderboard, social, tutorial carousel
+        var social = Add<UIPanel>("StoreAndSocial", arcade.transform, typeof(TweenAlpha));
+        goh.StoreAndSocial = social.Get<TweenAlpha>();
+        goh.showLeaderboardScript = Button<ShowLeaderboard>("Leaderboard", social.transform, 0);
+        goh.showSocial = Button<ShowSocial>("Social", social.transform, 0);
+        goh.showTutorial = Button<ShowTutorial>("Tutorial", social.transform, 0);
+        var lb = Add<TweenPosition>("LeaderboardContainer", arcade.transform);
+        goh.LeaderboardContainer = lb;
+        goh.leaderboardGrid = Go("Grid", lb.transform);
+        var tut = Add<UIPanel>("CarouselTutorial", arcade.transform, typeof(TweenAlpha));
+        goh.CarouselTutorial = tut.Get<TweenAlpha>();
+        var carousel = Add<UIScrollView>("ScrollView", tut.transform, typeof(UIPanel));
+        var pages = Go("Carousel", carousel.transform, typeof(CarouselItemController));
+        var bullets = Go("Bullet", tut.transform);
+        for (int i = 0; i < 4; i++) {
+            Go(i.ToString(), pages.transform, typeof(BoxCollider), typeof(UIDragScrollView)).transform.localPosition = new Vector3(1125 * i, 0, 0);
+            Add<UISprite>("Bullet" + i, bullets.transform);
+        }
+
+        // zen home
+        var zen = Go("ZenPanel", ui);
+        goh.ZenPanel = zen;
+        goh.zenDiffLabel = Add<UILabel>("Difficulty", zen.transform);
+        playZen = Button<GoToStageZen>("PlayZen", zen.transform, -950, "Play");
+        playZen.outlineScale = Add<TweenScale>("Outline", playZen.transform, typeof(TweenAlpha), typeof(UISprite));
+        playZen.outlineAlpha = playZen.outlineScale.Get<TweenAlpha>();
+        goh.PlayZen = playZen.Get<TweenAlpha>();
+        Button<ZenDiffController>("Easier", zen.transform, -600).point = -1;
+        Button<ZenDiffController>("Harder", zen.transform, -600).point = 1;
+        goh.difficultyPin = Many(3, i => Add<UISprite>("Pin" + i, zen.transform));
+
+        BuildInGame();
+        BuildScoreBoards();
+    }
+
+    // the bar over a board: time and moves, items, the option and quit boxes
+    static void BuildInGame() {
+        var hud = Go("InGame", ui);
+        var items = Add<UIPanel>("ItemPanel", hud.transform, typeof(TweenAlpha));
+        goh.ItemPanel = items.Get<TweenAlpha>();
+        var sub = Go("Items", items.transform);
+        goh.itemSubContainer = sub.transform;
+        var collider = Add<BoxCollider>("MenuCollider", hud.transform);
+        var solution = Add<ItemColorSolution>("ColorSolution", sub.transform, typeof(UISprite), typeof(BoxCollider));
+        solution.container = items;
+        solution.MenuCollider = collider;
+        goh.itemColorSolution = solution;
+        goh.colorText = new[] { Add<UILabel>("Count", solution.transform) };
+        var trackback = Add<Trackback>("Trackback", sub.transform, typeof(UISprite), typeof(BoxCollider));
+        trackback.container = items;
+        trackback.MenuCollider = collider;
+        goh.trackback = trackback;
+        goh.trackText = new[] { Add<UILabel>("Count", trackback.transform) };
+        var skip = Add<SkipArcade>("Skip", sub.transform, typeof(UISprite), typeof(BoxCollider));
+        skip.container = items;
+        skip.MenuCollider = collider;
+        goh.skipArcade = skip;
+        goh.skipText = new[] { Add<UILabel>("Count", skip.transform) };
+        var time = Add<TimeExtender>("TimeExtender", sub.transform, typeof(UISprite), typeof(BoxCollider));
+        goh.timeExtender = time;
+        goh.labelTimeExt = Add<UILabel>("Count", time.transform);
+        goh.timeExtenderText = new[] { goh.labelTimeExt };
+
+        var bar = Add<UIPanel>("TimeMoves", hud.transform, typeof(TweenAlpha));
+        goh.TimeMoves = bar.Get<TweenAlpha>();
+        goh.TimeText = Add<UILabel>("Time", bar.transform, typeof(TweenPosition), typeof(TweenScale));
+        goh.TimePos = goh.TimeText.Get<TweenPosition>();
+        goh.TimeScale = goh.TimeText.Get<TweenScale>();
+        goh.TimeSprite = Add<UISprite>("TimeSprite", bar.transform);
+        goh.MovesText = Add<UILabel>("Moves", bar.transform, typeof(TweenPosition), typeof(TweenScale));
+        goh.MovesPos = goh.MovesText.Get<TweenPosition>();
+        goh.MovesScale = goh.MovesText.Get<TweenScale>();
+        goh.stageLbl = Add<UILabel>("StageLabel", hud.transform, typeof(TweenAlpha));
+        goh.StageLblPanel = goh.stageLbl.Get<TweenAlpha>();
+        goh.scoreArcade = Add<UILabel>("Score", hud.transform);
+
+        var menu = Button<UIButton>("MenuButton", hud.transform, 850);
+        goh.MenuButton = menu.Get<TweenAlpha>();
+        goh.Fade = Add<TweenAlpha>("Fade", hud.transform, typeof(UISprite));
+        var option = Add<UIPanel>("OptionBox", hud.transform, typeof(TweenAlpha));
+        goh.OptionBox = option.Get<TweenAlpha>();
+        var retry = Button<RetryController>("Retry", option.transform, 200);
+        retry.go = playArcade;
+        retry.gozen = playZen;
+        Button<ExitStageButtonController>("Quit", option.transform, 0);
+        var confirm = Add<UIPanel>("ConfirmBox", hud.transform, typeof(TweenAlpha), typeof(TweenPosition));
+        goh.ConfirmBox = confirm.Get<TweenAlpha>();
+        goh.ConfirmBox2 = confirm.Get<TweenPosition>();
+        Button<YesQuitController>("Yes", confirm.transform, 0);
+        Button<CancelQuitController>("No", confirm.transform, -200);
+    }
+
+    static void BuildScoreBoards() {
+        var score = Add<ScoreBoardAnimation>("ScorePanel", ui, typeof(UIPanel));
+        goh.ScorePanel = score;
+        score.Glow = Add<TweenAlpha>("Glow", score.transform, typeof(UISprite));
+        score.Balance = Add<UILabel>("Balance", score.transform);
+        score.GainedBalance = Add<UILabel>("GainedBalance", score.transform);
+        Button<NextStageAnimation>("Next", score.transform, -600).score = score;
+        var retry = Button<NextStageAnimation>("Retry", score.transform, -800);
+        retry.score = score;
+        retry.stageMod = -1;
+
+        var arcade = Add<ArcadeScoreAnimation>("ArcadeScoreboard", ui, typeof(TweenPosition));
+        goh.arcadescoreanimation = arcade;
+        goh.ArcadeScoreboard = arcade.Get<TweenPosition>();
+        arcade.arcPlayAlpha = playArcade.Get<TweenAlpha>();
+        arcade.Score = Add<UILabel>("Score", arcade.transform);
+        arcade.Balance = Add<UILabel>("Balance", arcade.transform);
+        arcade.GainedBalance = Add<UILabel>("GainedBalance", arcade.transform);
+        goh.leaderboardClicker = Add<BoxCollider>("LeaderboardClicker", arcade.transform);
+
+        var notif = Add<UIPanel>("NotifArcadePop", ui, typeof(TweenAlpha), typeof(TweenScale), typeof(TweenScale));
+        goh.NotifArcadePop = notif.Get<TweenAlpha>();
+        Add<UILabel>("Label", notif.transform).text = "Arcade unlocked";
+        var yes = Button<NotifArcadeController>("Yes", notif.transform, -300);
+        yes.startCircle = arcadeCircle;
+        yes.yes = true;
+        Button<NotifArcadeController>("No", notif.transform, -500).startCircle = arcadeCircle;
+    }
+
+    static void BuildGenerator(Transform m) {
+        var gen = Add<ArcadeGenerator>("ArcadeGenerator", m);
+        for (int i = 0; i < 8; i++) gen.gameObject.AddComponent<StageListController>();
+        gen.prepare = Many(3, i => new PreparationTemplate());
+        var pool = Resources.Load("Prefabs/ArcadePredefine") as GameObject;
+        if (pool == null) {
+            pool = Prefab("ArcadePredefine");
+            for (int i = 0; i < 8; i++) pool.AddComponent<StageListController>();
+            Asset(pool);
+        }
+        gen.predefinePrefab = pool;
+        var frenzy = Resources.Load("Prefabs/FrenzyList") as GameObject;
+        if (frenzy != null) gen.frenzyStageList = frenzy.GetComponent<StageListController>();
+    }
+}
