@@ -423,10 +423,7 @@ public class ArcadeGenerator : MonoBehaviour
       if (isCompleted)
       {
         isCompleted = false;
-        // This loop steps by stageSize.y while cells are laid out x per row, so on non-square
-        // boards it does not visit exactly the first column; keep the step in sync with the
-        // numbering in randomStage2 if the rule is meant to hold per column.
-        for (int ctr = 1; ctr <= (int)(stageSize.x * stageSize.y); ctr += (int)stageSize.y)
+        for (int ctr = 1; ctr <= (int)(stageSize.x * stageSize.y); ctr += (int)stageSize.x)
         {
           if (thisSolution.Contains(ctr))
           {
@@ -439,7 +436,7 @@ public class ArcadeGenerator : MonoBehaviour
       if (isCompleted)
       {
         isCompleted = false;
-        for (int ctr = (int)stageSize.x; ctr <= (int)(stageSize.x * stageSize.y); ctr += (int)stageSize.y)
+        for (int ctr = (int)stageSize.x; ctr <= (int)(stageSize.x * stageSize.y); ctr += (int)stageSize.x)
         {
           if (thisSolution.Contains(ctr))
           {
@@ -882,7 +879,7 @@ public class ArcadeGenerator : MonoBehaviour
       if (isCompleted)
       {
         isCompleted = false;
-        for (int ctr = 1; ctr <= (int)(stageSize.x * stageSize.y); ctr += (int)stageSize.y)
+        for (int ctr = 1; ctr <= (int)(stageSize.x * stageSize.y); ctr += (int)stageSize.x)
         {
           if (thisSolution.Contains(ctr))
           {
@@ -895,7 +892,7 @@ public class ArcadeGenerator : MonoBehaviour
       if (isCompleted)
       {
         isCompleted = false;
-        for (int ctr = (int)stageSize.x; ctr <= (int)(stageSize.x * stageSize.y); ctr += (int)stageSize.y)
+        for (int ctr = (int)stageSize.x; ctr <= (int)(stageSize.x * stageSize.y); ctr += (int)stageSize.x)
         {
           if (thisSolution.Contains(ctr))
           {

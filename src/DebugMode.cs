@@ -26,7 +26,7 @@ public class DebugMode : MonoBehaviour {
 		}else if(Input.GetKeyUp (KeyCode.F4)){
 			Achievement.ResetAll();
 		}else if(Input.GetKeyUp (KeyCode.F9)){
-			string tempconvert = "[\"{\"id\":123456786,\"scoreGlobal\":203,\"scoreWeek\":203,\"nextReset\":1419753601}\"]";
+			string tempconvert = "[{\"id\":123456786,\"scoreGlobal\":203,\"scoreWeek\":203,\"nextReset\":1419753601}]";
 			List<FBScoreModel> result = LitJson.JsonMapper.ToObject<List<FBScoreModel>>(tempconvert);
 			print(result.Count);
 		}else if(Input.GetKeyUp (KeyCode.F10)){

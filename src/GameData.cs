@@ -30,6 +30,7 @@ public class GameData : MonoBehaviour {
 
 		notificationid = AndroidNotificationManager.instance.ScheduleLocalNotification("Fun Fact","A puzzle a day keep mind fresh",259200);
 		notificationid = AndroidNotificationManager.instance.ScheduleLocalNotification("Fun Fact","A puzzle a day keep mind fresh",864000);
+		AndroidNotificationManager.instance.OnNotificationIdLoaded += OnNotificationIdLoaded;
 		AndroidNotificationManager.instance.LocadAppLaunchNotificationId();
 
 		if(!PlayerPrefs.HasKey("data")){

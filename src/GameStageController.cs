@@ -1081,7 +1081,7 @@ using System.Linq;
 		
 		
 		
-		GameObjectHelper.Instance.SubPanelTweenScale[0].enabled = true;
+		GameObjectHelper.Instance.SubPanelTweenScale2[0].enabled = true;
 		GameObjectHelper.Instance.SubPanelTweenScale2[0].ResetToBeginning();
 		GameObjectHelper.Instance.SubPanelTweenScale2[0].PlayForward();
 		
@@ -1105,7 +1105,7 @@ using System.Linq;
 		
 		GameObjectHelper.Instance.SubCheckerPanelTweenScale[1].enabled = true;
 		GameObjectHelper.Instance.SubCheckerPanelTweenScale[1].ResetToBeginning();
-		GameObjectHelper.Instance.SubCheckerPanelTween[1].PlayForward();
+		GameObjectHelper.Instance.SubCheckerPanelTweenScale[1].PlayForward();
 		} else {
 		
 			GameObjectHelper.Instance.SubPanelTween[0].enabled = true;
@@ -1162,7 +1162,7 @@ using System.Linq;
 		
 		GameObjectHelper.Instance.SubCheckerPanelTweenScale2[1].enabled = true;
 		GameObjectHelper.Instance.SubCheckerPanelTweenScale2[1].ResetToBeginning();
-		GameObjectHelper.Instance.SubCheckerPanelTween2[1].PlayForward();
+		GameObjectHelper.Instance.SubCheckerPanelTweenScale2[1].PlayForward();
 		}
 		
 		

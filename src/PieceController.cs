@@ -177,11 +177,11 @@ public class PieceController : MonoBehaviour {
                     // After any change, the first and last pieces of each colour's run are flagged
                     // isPioneer and show the filled shape.
                     string[] arr = StageControllerUpgrade.Instance.colorsolution.Distinct().ToArray();
-                    // Clears the flag on pieces named "1" up to Count - 2, so those pieces must
-                    // exist by those names.
+                    // Clears the flag on the inner entries of the path; the first and last are
+                    // marked again below.
                     for (int i = 1; i < StageControllerUpgrade.Instance.colorsolution.Count - 1; i++)
                     {
-                        GameObject.Find(i.ToString()).GetComponent<PieceController>().isPioneer = false;
+                        GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().isPioneer = false;
                     }
                     for (int i = 0; i < arr.Length; i++)
                     {
@@ -245,11 +245,9 @@ public class PieceController : MonoBehaviour {
 			if (current < max && !GameObjectHelper.Instance.CurrentChecker.GetComponent<CheckerController>().collide) {
 				GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController> ().to = this.transform;
 
-				// The cast happens before the *100, so these offsets are whole-unit multiples of
-				// 100.
-				int xdist = (int) (this.transform.position.x - GameObjectHelper.Instance.CurrentPiece.position.x) * 100;
+				int xdist = (int) ((this.transform.position.x - GameObjectHelper.Instance.CurrentPiece.position.x) * 100);
 
-				int ydist = (int) (this.transform.position.y - GameObjectHelper.Instance.CurrentPiece.position.y) * 100;
+				int ydist = (int) ((this.transform.position.y - GameObjectHelper.Instance.CurrentPiece.position.y) * 100);
 
 				float angle = Mathf.Atan2 (ydist, xdist) * Mathf.Rad2Deg;
 				

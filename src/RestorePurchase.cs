@@ -25,6 +25,9 @@ public class RestorePurchase : MonoBehaviour {
 		}
 
 		GameBilling.restore();
+		GooglePlayConnection.instance.addEventListener("player_connected", OnGoogleConnected);
+		if(GooglePlayConnection.state == GPConnectionState.STATE_CONNECTED) OnGoogleConnected(); else GooglePlayConnection.instance.connect();
+		Invoke("coll", 5f);
 
 		AndroidMessage.Create("Restore Purchase", "Your purchase is being restored.");
 

@@ -42,9 +42,12 @@ public class SocialController : MonoBehaviour
 			}else if(socialTypes == SocialType.Google){
 				if(GooglePlayConnection.state == GPConnectionState.STATE_CONNECTED) {
 					GooglePlayConnection.instance.disconnect();
+					GameData.Instance.data.googleManualConnect = 1;
 				} else {
                     GooglePlayConnection.instance.connect();
+					GameData.Instance.data.googleManualConnect = 0;
 				}
+				GameData.Instance.Save();
 			}
 		}
 	}

@@ -38,6 +38,7 @@ public class StageControllerUpgrade : MonoBehaviour
     public Transform buttontemplate;
     public Transform buttontemplate2;
     public int idx;
+    bool set2;
 
     public UILabel stagelabel;
     public UILabel solutionlabel;
@@ -161,6 +162,7 @@ public class StageControllerUpgrade : MonoBehaviour
         // The stage index comes from the clicked button's label, so it is the button number minus
         // one.
         idx = int.Parse(UIButton.current.GetComponentInChildren<UILabel>().text) - 1;
+        set2 = false;
 
         stagelabel.text = "Stage " + UIButton.current.GetComponentInChildren<UILabel>().text;
 
@@ -206,6 +208,7 @@ public class StageControllerUpgrade : MonoBehaviour
         colorsolution = new List<string>();
         Instance.colorindex = -1;
         idx = int.Parse(UIButton.current.GetComponentInChildren<UILabel>().text) - 1;
+        set2 = true;
 
         stagelabel.text = "Stage " + UIButton.current.GetComponentInChildren<UILabel>().text;
 
@@ -220,16 +223,17 @@ public class StageControllerUpgrade : MonoBehaviour
     }
 
     /// <summary>
-    /// Writes the current tap order and colours back into the first stage set as "#"-joined
+    /// Writes the current tap order and colours back into the loaded stage set as "#"-joined
     /// strings, for example solution {1,2,5} gives "1#2#5". It then saves a screenshot named after
     /// the stage number, for example idx 0 gives "1.png".
     /// </summary>
     public void SaveStage()
     {
-        stageList.stageDefinition[idx].challenge = string.Join("#", solution.ToArray()); ;
-        stageList.stageDefinition[idx].color = string.Join("#", colorsolution.ToArray());
+        StageListController list = set2 ? stageList2 : stageList;
+        list.stageDefinition[idx].challenge = string.Join("#", solution.ToArray()); ;
+        list.stageDefinition[idx].color = string.Join("#", colorsolution.ToArray());
 
-        stageList.stageDefinition[idx].stageSize = stageSize;
+        list.stageDefinition[idx].stageSize = stageSize;
 
         GameObject dummy_obj = Instantiate(stageList.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
         Destroy(dummy_obj);

@@ -11,10 +11,11 @@ public class TestSave : MonoBehaviour {
 
 	// Use this for initialization
 	void Awake () {
-		// Loaded, updated and resolved events share one handler. Conflicts go to a separate
-		// handler that resolves them straight away.
+		// Updated and resolved events share one handler; loads and deletions have their own. Conflicts go to a
+		// separate handler that resolves them straight away.
 		SA_Singleton<GoogleCloudManager>.instance.addEventListener("state_updated", OnStateUpdated);
-		SA_Singleton<GoogleCloudManager>.instance.addEventListener("state_loaded", OnStateUpdated);
+		SA_Singleton<GoogleCloudManager>.instance.addEventListener("state_loaded", OnStateLoaded);
+		SA_Singleton<GoogleCloudManager>.instance.addEventListener("key_deleted", OnStateDeleted);
 		SA_Singleton<GoogleCloudManager>.instance.addEventListener("state_resolved", OnStateUpdated);
 		SA_Singleton<GoogleCloudManager>.instance.addEventListener("state_conflict", OnStateConflict);
 		SA_Singleton<GooglePlayConnection>.instance.connect();

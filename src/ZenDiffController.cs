@@ -4,8 +4,8 @@ public class ZenDiffController : MonoBehaviour {
 	public int point;
 
 	void OnClick(){
-		// Cycles 0→1→2→0. A negative point on 0 gives -1, because C# % keeps the sign.
-		GameObjectHelper.Instance.zenDiff = (GameObjectHelper.Instance.zenDiff + point) % 3;
+		// Cycles 0→1→2→0, both ways.
+		GameObjectHelper.Instance.zenDiff = (GameObjectHelper.Instance.zenDiff + point + 3) % 3;
 		// Saved before the label and generator are updated, so the choice persists.
 		PlayerPrefs.SetInt("zenDiff", GameObjectHelper.Instance.zenDiff);
 		

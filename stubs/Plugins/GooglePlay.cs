@@ -122,7 +122,7 @@ public class GoogleCloudManager : SA_Singleton<GoogleCloudManager> {
 		byte[] data;
 		slots.TryGetValue(stateKey, out data);
 		GoogleCloudResult r = new GoogleCloudResult {
-			stateKey = stateKey, stateData = data, stateDataString = data == null ? null : Encoding.UTF8.GetString(data),
+			stateKey = stateKey, stateData = data, stateDataString = data == null ? "" : Encoding.UTF8.GetString(data),
 			message = data == null && name == "state_loaded" ? "STATUS_STATE_KEY_NOT_FOUND" : "STATUS_OK"
 		};
 		PluginStubs.Later(() => dispatch(name, r));
