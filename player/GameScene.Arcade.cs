@@ -33,7 +33,7 @@ public static partial class GameScene {
             c.boardPos = boardPanel.Get<TweenPosition>();
             c.boardAlpha = boardPanel.Get<TweenAlpha>();
         }
-        var back = Button<BackToMainMenu>("Back", ui, 850);
+        var back = Button<BackToMainMenu>("BackButton", ui, 850, "Back");
         goh.backToMainMenu = back;
         goh.BackButton = back.Get<TweenAlpha>();
         back.Play = classicCircle.transform;
@@ -51,22 +51,44 @@ public static partial class GameScene {
         goh.showLeaderboardScript = Button<ShowLeaderboard>("Leaderboard", social.transform, 0);
         goh.showSocial = Button<ShowSocial>("Social", social.transform, 0);
         goh.showTutorial = Button<ShowTutorial>("Tutorial", social.transform, 0);
-        var lb = Add<TweenPosition>("LeaderboardContainer", arcade.transform);
+        var lb = Slide(Add<TweenPosition>("LeaderboardContainer", arcade.transform));
         goh.LeaderboardContainer = lb;
+        goh.weekLabel = Add<UILabel>("Week", lb.transform);
+        goh.weekLabel.text = "Week";
+        goh.alltimeLabel = Add<UILabel>("AllTime", lb.transform);
+        goh.alltimeLabel.text = "All time";
         goh.leaderboardGrid = Go("Grid", lb.transform);
+        for (int i = 0; i < 10; i++) {
+            var row = Go("Row" + i, goh.leaderboardGrid.transform);
+            row.transform.localPosition = new Vector3(0, 600 - 120 * i, 0);
+            foreach (var n in new[] { "rank", "name", "score" }) Add<UILabel>(n, row.transform);
+        }
+        goh.emptyFBLeaderboard = Go("EmptyFacebook", lb.transform);
+        goh.emptyFBLeaderboardNote = Add<UILabel>("Note", goh.emptyFBLeaderboard.transform);
+        goh.emptyFBLeaderboardSprite = Go("Sprite", goh.emptyFBLeaderboard.transform, typeof(UISprite)).transform;
+        goh.emptyGoogleLeaderboard = Go("EmptyGoogle", lb.transform);
+        var socialPanel = Add<UIPanel>("SocialContainer", arcade.transform, typeof(TweenAlpha));
+        goh.SocialContainer = socialPanel.Get<TweenAlpha>();
+        goh.fbSprite = Button<SocialController>("Facebook", socialPanel.transform, 200).Get<UISprite>();
+        var google = Button<SocialController>("Google", socialPanel.transform, 0);
+        google.socialTypes = SocialType.Google;
+        goh.googleSprite = google.Get<UISprite>();
         var tut = Add<UIPanel>("CarouselTutorial", arcade.transform, typeof(TweenAlpha));
         goh.CarouselTutorial = tut.Get<TweenAlpha>();
         var carousel = Add<UIScrollView>("ScrollView", tut.transform, typeof(UIPanel));
         var pages = Go("Carousel", carousel.transform, typeof(CarouselItemController));
         var bullets = Go("Bullet", tut.transform);
         for (int i = 0; i < 4; i++) {
-            Go(i.ToString(), pages.transform, typeof(BoxCollider), typeof(UIDragScrollView)).transform.localPosition = new Vector3(1125 * i, 0, 0);
+            var page = Go("Page" + i, pages.transform, typeof(BoxCollider), typeof(UIDragScrollView));
+            page.transform.localPosition = new Vector3(1125 * i, 0, 0);
+            Add<UILabel>("Label", page.transform).text = "Tutorial " + (i + 1) + "/4";
             Add<UISprite>("Bullet" + i, bullets.transform);
         }
 
         // zen home
         var zen = Go("ZenPanel", ui);
         goh.ZenPanel = zen;
+        zen.SetActive(false);
         goh.zenDiffLabel = Add<UILabel>("Difficulty", zen.transform);
         playZen = Button<GoToStageZen>("PlayZen", zen.transform, -950, "Play");
         playZen.outlineScale = Add<TweenScale>("Outline", playZen.transform, typeof(TweenAlpha), typeof(UISprite));
@@ -119,10 +141,9 @@ public static partial class GameScene {
         goh.MovesScale = goh.MovesText.Get<TweenScale>();
         goh.stageLbl = Add<UILabel>("StageLabel", hud.transform, typeof(TweenAlpha));
         goh.StageLblPanel = goh.stageLbl.Get<TweenAlpha>();
-        goh.scoreArcade = Add<UILabel>("Score", hud.transform);
+        goh.scoreArcade = Add<UILabel>("Score", items.transform);
 
-        var menu = Button<UIButton>("MenuButton", hud.transform, 850);
-        goh.MenuButton = menu.Get<TweenAlpha>();
+        goh.MenuButton = Add<TweenAlpha>("MenuButton", hud.transform, typeof(UISprite));
         goh.Fade = Add<TweenAlpha>("Fade", hud.transform, typeof(UISprite));
         var option = Add<UIPanel>("OptionBox", hud.transform, typeof(TweenAlpha));
         goh.OptionBox = option.Get<TweenAlpha>();
@@ -138,11 +159,12 @@ public static partial class GameScene {
     }
 
     static void BuildScoreBoards() {
-        var score = Add<ScoreBoardAnimation>("ScorePanel", ui, typeof(UIPanel));
+        var score = Add<ScoreBoardAnimation>("ScorePanel", ui, typeof(UIPanel), typeof(TweenPosition));
         goh.ScorePanel = score;
+        score.Board = Slide(score.Get<TweenPosition>());
         score.Glow = Add<TweenAlpha>("Glow", score.transform, typeof(UISprite));
-        score.Balance = Add<UILabel>("Balance", score.transform);
-        score.GainedBalance = Add<UILabel>("GainedBalance", score.transform);
+        foreach (var f in new[] { "CurrentMovesText", "CurrentTimeText", "TotalMovesText", "TotalTimeText", "StageLabel", "Balance", "GainedBalance", "x2" })
+            typeof(ScoreBoardAnimation).GetField(f).SetValue(score, Add<UILabel>(f, score.transform));
         Button<NextStageAnimation>("Next", score.transform, -600).score = score;
         var retry = Button<NextStageAnimation>("Retry", score.transform, -800);
         retry.score = score;
@@ -150,12 +172,15 @@ public static partial class GameScene {
 
         var arcade = Add<ArcadeScoreAnimation>("ArcadeScoreboard", ui, typeof(TweenPosition));
         goh.arcadescoreanimation = arcade;
-        goh.ArcadeScoreboard = arcade.Get<TweenPosition>();
+        goh.ArcadeScoreboard = Slide(arcade.Get<TweenPosition>());
         arcade.arcPlayAlpha = playArcade.Get<TweenAlpha>();
-        arcade.Score = Add<UILabel>("Score", arcade.transform);
-        arcade.Balance = Add<UILabel>("Balance", arcade.transform);
-        arcade.GainedBalance = Add<UILabel>("GainedBalance", arcade.transform);
-        goh.leaderboardClicker = Add<BoxCollider>("LeaderboardClicker", arcade.transform);
+        foreach (var f in new[] { "Score", "Balance", "GainedBalance", "Streak", "Perfect", "Great", "Cool" })
+            typeof(ArcadeScoreAnimation).GetField(f).SetValue(arcade, Add<UILabel>(f, arcade.transform));
+        goh.tipsContent = Add<UILabel>("Tip", arcade.transform);
+        goh.tipsCur = Add<UISprite>("TipCurrency", goh.tipsContent.transform);
+        var board = Button<ShowLeaderboard>("Leaderboard", arcade.transform, -700);
+        board.showPlay = true;
+        goh.leaderboardClicker = board.Get<BoxCollider>();
 
         var notif = Add<UIPanel>("NotifArcadePop", ui, typeof(TweenAlpha), typeof(TweenScale), typeof(TweenScale));
         goh.NotifArcadePop = notif.Get<TweenAlpha>();
@@ -169,7 +194,7 @@ public static partial class GameScene {
     static void BuildGenerator(Transform m) {
         var gen = Add<ArcadeGenerator>("ArcadeGenerator", m);
         for (int i = 0; i < 8; i++) gen.gameObject.AddComponent<StageListController>();
-        gen.prepare = Many(3, i => new PreparationTemplate());
+        gen.prepare = Many(3, i => new PreparationTemplate { challenge = new System.Collections.Generic.List<int>() });
         var pool = Resources.Load("Prefabs/ArcadePredefine") as GameObject;
         if (pool == null) {
             pool = Prefab("ArcadePredefine");

@@ -77,6 +77,7 @@ public static partial class GameScene {
         foreach (var d in new[] { NavController.Direction.Left, NavController.Direction.RIght }) {
             var arrow = Add<NavController>(d == NavController.Direction.Left ? "Left" : "Right", nav.transform, typeof(UISprite), typeof(BoxCollider));
             arrow.direction = d;
+            arrow.transform.localPosition = new Vector3(d == NavController.Direction.Left ? -450 : 450, 0, 0);
             arrow.childNum = k;
         }
         var lockPanel = Go("Lock", dra.transform, typeof(UISprite), typeof(TweenAlpha));
@@ -98,6 +99,8 @@ public static partial class GameScene {
         var line = Go("PanelLine", panel.transform);
         set.PanelLine = line;
         var back = Add<TweenScale>("Back", line.transform, typeof(UISprite), typeof(BoxCollider), typeof(StageListAnimationReverse));
+        back.transform.localPosition = new Vector3(-450, 850, 0);
+        Add<UILabel>("Label", back.transform).text = "Back";
         set.Back = back;
         back.gameObject.SetActive(false);
     }
@@ -158,7 +161,7 @@ public static partial class GameScene {
     }
 
     static GameObject Piece() {
-        var p = Prefab("GamePieceTemplate", typeof(UISprite), typeof(BoxCollider), typeof(GamePieceController));
+        var p = Prefab("GamePieceTemplate", typeof(UISprite), typeof(BoxCollider), typeof(TweenPosition), typeof(GamePieceController));
         p.layer = LayerMask.NameToLayer("Piece");
         p.Get<BoxCollider>().size = new Vector3(200, 200, 1);
         var gpc = p.Get<GamePieceController>();

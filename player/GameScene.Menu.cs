@@ -15,7 +15,7 @@ public static partial class GameScene {
         title.startShapePosition = shape.Get<TweenPosition>();
         title.startShape.to = 0;
         var name = Add<UILabel>("Name", title.transform, typeof(TweenAlpha), typeof(TweenPosition));
-        name.text = "Linken";
+        name.text = "Title";
         title.nameAlpha = name.Get<TweenAlpha>();
         title.nameAlpha.to = 0;
         title.namePos = name.Get<TweenPosition>();
@@ -49,13 +49,14 @@ public static partial class GameScene {
         // credits
         var creditPanel = Go("CreditPanel", ui);
         goh.CreditPanel = creditPanel;
-        var c1 = Add<TweenPosition>("CreditContainer1", creditPanel.transform);
-        var c2 = Add<TweenPosition>("CreditContainer2", creditPanel.transform);
+        var c1 = Slide(Add<TweenPosition>("CreditContainer1", creditPanel.transform));
+        var c2 = Slide(Add<TweenPosition>("CreditContainer2", creditPanel.transform));
+        Add<UILabel>("Label", c1.transform).text = "Credits";
         credits.LongBG = longBG;
         credits.CreditContainer1 = c1;
         credits.CreditContainer2 = c2;
         credits.otherBtn = new[] { achievements.Get<TweenAlpha>(), boardBtn };
-        var hideCredit = Button<HideCredit>("CloseCredits", creditPanel.transform, -850);
+        var hideCredit = Button<HideCredit>("CloseCredits", c1.transform, 850, "Close");
         goh.hideCredit = hideCredit;
         hideCredit.LongBG = longBG;
         hideCredit.CreditContainer1 = c1;
@@ -67,11 +68,11 @@ public static partial class GameScene {
         // achievements
         var achievementPanel = Go("AchievementPanel", ui);
         goh.AchievementPanel = achievementPanel;
-        var list = Add<TweenPosition>("AchievementContainer", achievementPanel.transform);
+        var list = Slide(Add<TweenPosition>("AchievementContainer", achievementPanel.transform));
         achievements.LongBG = longBG;
         achievements.AchivementContainer = list;
         achievements.otherBtn = credits.Get<TweenAlpha>();
-        var hideAchievement = Button<HideAchievement>("CloseAchievements", achievementPanel.transform, -850);
+        var hideAchievement = Button<HideAchievement>("CloseAchievements", list.transform, 900, "Close");
         goh.hideAchievement = hideAchievement;
         hideAchievement.LongBG = longBG;
         hideAchievement.AchievementContainer = list;
@@ -85,8 +86,8 @@ public static partial class GameScene {
         popup.UIRealName = new UILabel[41];
         popup.UIDesc = new UILabel[41];
         for (int i = 0; i < 41; i++) {
-            var row = Go(i.ToString(), list.transform);
-            row.transform.localPosition = new Vector3(0, -200 * i, 0);
+            var row = Go("Row" + i, list.transform);
+            row.transform.localPosition = new Vector3(0, 800 - 200 * i, 0);
             popup.UIIcon[i] = Add<UISprite>("Icon", row.transform);
             popup.UIRealName[i] = Add<UILabel>("Name", row.transform);
             popup.UIDesc[i] = Add<UILabel>("Description", row.transform);
@@ -94,7 +95,8 @@ public static partial class GameScene {
 
         foreach (var s in new MonoBehaviour[] { credits, hideCredit, achievements, hideAchievement }) MenuTweens(s);
 
-        var sound = Add<SoundButtonController>("SoundButton", ui, typeof(UISprite), typeof(BoxCollider));
+        var sound = Button<SoundButtonController>("SoundButton", ui, 900, "Sound");
+        sound.transform.localPosition = new Vector3(450, 900, 0);
         goh.soundIcon = sound.Get<UISprite>();
     }
 
@@ -119,9 +121,9 @@ public static partial class GameScene {
         return c;
     }
 
-    // a button: a sprite with a collider, its fade and its caption
+    // a button: a sprite with a collider and its caption
     static T Button<T>(string name, Transform parent, float y, string text = null) where T : Component {
-        var b = Add<T>(name, parent, typeof(UISprite), typeof(BoxCollider), typeof(TweenAlpha));
+        var b = Add<T>(name, parent, typeof(UISprite), typeof(BoxCollider));
         b.transform.localPosition = new Vector3(0, y, 0);
         Add<UILabel>("Label", b.transform).text = text ?? name;
         return b;

@@ -8,7 +8,7 @@ public static partial class GameScene {
         // item store: points for items
         var store = Go("StoreObject", ui);
         goh.StoreObject = store;
-        goh.StorePosition = Add<TweenPosition>("Store", store.transform);
+        goh.StorePosition = Slide(Add<TweenPosition>("Store", store.transform));
         var s = goh.StorePosition.transform;
         bal.Add(Add<UILabel>("Balance", s));
         Button<CloseStore>("Close", s, 850);
@@ -23,8 +23,8 @@ public static partial class GameScene {
         // cash store: money for points and goods
         var cash = Go("StoreObject2", ui);
         goh.StoreObject2 = cash;
-        goh.StorePosition2 = Add<TweenPosition>("Store2", cash.transform);
-        goh.StorePosition3 = Add<TweenPosition>("Store2Bottom", cash.transform);
+        goh.StorePosition2 = Slide(Add<TweenPosition>("Store2", cash.transform));
+        goh.StorePosition3 = Slide(Add<TweenPosition>("Store2Bottom", cash.transform));
         var c = goh.StorePosition2.transform;
         bal.Add(Add<UILabel>("Balance", c));
         Button<BackToStore>("Back", c, 850);
@@ -82,10 +82,21 @@ public static partial class GameScene {
         goh.SimpleNotifText = Add<UILabel>("Text", goh.SimpleNotifAlpha.transform);
         goh.Notification = Add<TweenAlpha>("Notification", ui, typeof(UIPanel));
         Add<UILabel>("Label", goh.Notification.transform);
+        // notices fade in, stay and fade out
+        foreach (var t in new[] { goh.SimpleNotifAlpha, goh.Notification }) {
+            t.animationCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.15f, 1), new Keyframe(0.85f, 1), new Keyframe(1, 0));
+            t.duration = 2.5f;
+        }
         var err = Add<ErrorHandling>("Error", ui, typeof(UIPanel));
         err.error = Add<UILabel>("Label", err.transform);
         goh.error = err;
         goh.miniOffer = Many(4, i => Go("Offer" + i, ui));
+        // the developers' ad overlay, running but not shown
+        var ads = Add<AdsDebug>("AdsDebug", ui, typeof(UIPanel));
+        ads.Get<UIPanel>().alpha = 0;
+        var black = Go("black", ads.transform, typeof(UISprite));
+        Add<UILabel>("data", black.transform);
+        foreach (var n in new[] { "ad", "admob", "vungle", "adc1", "adc2" }) Add<UISprite>(n, black.transform);
 
         // effect prefabs the code instantiates
         goh.PlusOne = Label("PlusOne");

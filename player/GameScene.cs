@@ -155,6 +155,14 @@ public static partial class GameScene {
         return go;
     }
 
+    // a panel sliding in from off the screen (forward) and back out (reverse)
+    static T Slide<T>(T tween) where T : TweenPosition {
+        tween.to = tween.transform.localPosition;
+        tween.from = tween.to + new Vector3(0, -2500, 0);
+        tween.transform.localPosition = tween.from;
+        return tween;
+    }
+
     static T[] Many<T>(int n, Func<int, T> f) {
         var a = new T[n];
         for (int i = 0; i < n; i++) a[i] = f(i);

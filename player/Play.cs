@@ -46,26 +46,28 @@ public static class Play {
     }
 
     // NGUI's order: press, drag and release go to the pressed object, drag-over and drag-out to the one under the touch.
+    // A step may also be a screen point "x,y" (pixels from the bottom left) over no object.
     public static void Drag(params string[] targets) {
-        var path = targets.Select(t => Target(t)).ToArray();
-        if (path.Length == 0 || path.Any(g => g == null)) return;
+        var path = targets.Select(t => Point(t) != null ? null : Target(t)).ToArray();
+        var points = targets.Select((t, i) => Point(t) ?? (path[i] != null ? Screen(path[i]) : (Vector2?) null)).ToArray();
+        if (path.Length == 0 || path[0] == null || points.Any(p => p == null)) return;
         var a = path[0];
-        Vector2 at = Screen(a);
+        Vector2 at = points[0].Value;
         UICamera.lastTouchPosition = at;
         UICamera.hoveredObject = a;
         a.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         Engine.Step();
         for (int i = 1; i < path.Length; i++) {
-            Vector2 to = Screen(path[i]);
+            Vector2 to = points[i].Value;
             for (int s = 1; s <= 4; s++) {
-                Vector2 p = Vector2.Lerp(at, to, s / 4f);
+                Vector2 p = Vector2.Lerp(at, to, s / 4f), delta = p - UICamera.lastTouchPosition;
                 UICamera.lastTouchPosition = p;
-                a.SendMessage("OnDrag", p - (Vector2) Vector2.Lerp(at, to, (s - 1) / 4f), SendMessageOptions.DontRequireReceiver);
-                if (s == 4) {
+                a.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+                if (s == 4 && UICamera.hoveredObject != path[i]) {
                     var before = UICamera.hoveredObject;
-                    if (before != null && before != path[i]) before.SendMessage("OnDragOut", a, SendMessageOptions.DontRequireReceiver);
+                    if (before != null) before.SendMessage("OnDragOut", a, SendMessageOptions.DontRequireReceiver);
                     UICamera.hoveredObject = path[i];
-                    path[i].SendMessage("OnDragOver", a, SendMessageOptions.DontRequireReceiver);
+                    if (path[i] != null) path[i].SendMessage("OnDragOver", a, SendMessageOptions.DontRequireReceiver);
                 }
                 Engine.Step();
             }
@@ -73,6 +75,14 @@ public static class Play {
         }
         a.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         Wait(Settle);
+    }
+
+    static Vector2? Point(string t) {
+        var xy = t.Split(',');
+        float x, y;
+        if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+            && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) return new Vector2(x, y);
+        return null;
     }
 
     public static void Key(string name) {
@@ -100,11 +110,31 @@ public static class Play {
         var sb = new StringBuilder();
         foreach (var go in Engine.SceneObjects.Where(g => g.activeInHierarchy)) {
             var label = go.GetComponent<UILabel>();
-            if (label == null || !label.enabled || string.IsNullOrEmpty(label.text) || Alpha(go.transform) < 0.01f || !OnScreen(go)) continue;
+            if (label == null || !label.enabled || string.IsNullOrEmpty(label.text) || !Shown(go)) continue;
             sb.Append(Name(go)).Append(": ").AppendLine(label.text);
         }
+        Board(sb);
         if (GameObjectHelper.Instance != null) sb.Append("state: ").AppendLine(GameObjectHelper.Instance.gameState.ToString());
         return sb.ToString();
+    }
+
+    // the pieces on the board, row by row from the top: name, colour, visits made / visits needed ("." a hole)
+    static void Board(StringBuilder sb) {
+        var gsc = GameStageController.Instance;
+        if (gsc == null || gsc.CachedGamePiece == null) return;
+        var pieces = gsc.CachedGamePiece.Where(p => p != null && p.gameObject.activeInHierarchy && Shown(p.gameObject)).ToList();
+        if (pieces.Count == 0) return;
+        int w = (int) gsc.stageSize.x, h = (int) gsc.stageSize.y;
+        sb.AppendLine("board " + w + "x" + h + ":");
+        for (int row = 0; row < h; row++) {
+            var cells = Enumerable.Range(row * w + 1, w).Select(n => pieces.FirstOrDefault(p => p.name == n.ToString()))
+                .Select(p => p == null ? "." : p.name + " " + p.targetcolor + (p.isPioneer ? "*" : "") + " " + p.current + "/" + p.num);
+            sb.Append("  ").AppendLine(string.Join(" | ", cells));
+        }
+    }
+
+    static bool Shown(GameObject go) {
+        return OnScreen(go) && Alpha(go.transform) >= 0.01f;
     }
 
     static bool OnScreen(GameObject go) {
@@ -131,11 +161,12 @@ public static class Play {
         return cam == null ? Vector2.zero : (Vector2) cam.WorldToScreenPoint(go.transform.position);
     }
 
-    // An active object by name or path, else the first active object carrying that game script with the given field values,
-    // else a new object carrying it (the button the scene held).
+    // A shown object by name or path, else the first shown object carrying that game script with the given field values,
+    // else a new object carrying it (the button the scene held). Objects on the screen come first.
     public static GameObject Target(string target, params string[] fields) {
-        var go = fields.Length == 0 ? GameObject.Find(target) : null;
-        if (go != null) return go;
+        var parts = target.Split('/');
+        var named = fields.Length == 0 ? Engine.SceneObjects.Where(g => g.activeInHierarchy && Matches(g.transform, parts)).ToList() : null;
+        if (named != null && named.Count > 0) return Best(named);
         var type = typeof(GameObjectHelper).Assembly.GetType(target, false, true);
         if (type == null || !typeof(Component).IsAssignableFrom(type)) {
             Out.WriteLine("nothing called " + target + " is shown");
@@ -150,15 +181,28 @@ public static class Play {
             return null;
         }
         var parsed = values.Select(v => (v.field, value: Parse(v.text, v.field.FieldType))).ToList();
-        foreach (var c in UnityEngine.Object.FindObjectsOfType(type))
-            if (parsed.All(v => Equals(v.field.GetValue(c), v.value))) return ((Component) c).gameObject;
-        go = new GameObject(type.Name);
+        var found = UnityEngine.Object.FindObjectsOfType(type).Select(c => ((Component) c).gameObject)
+            .Where(g => parsed.All(v => Equals(v.field.GetValue(g.GetComponent(type)), v.value))).ToList();
+        if (found.Count > 0) return Best(found);
+        var go = new GameObject(type.Name);
         go.SetActive(false);
         go.AddComponent<BoxCollider>();
         var added = go.AddComponent(type);
         foreach (var v in parsed) v.field.SetValue(added, v.value);
         go.SetActive(true);
         return go;
+    }
+
+    // what a finger would hit first: a shown object taking touches, then any shown one, then any
+    static GameObject Best(System.Collections.Generic.List<GameObject> list) {
+        return list.FirstOrDefault(g => Shown(g) && g.GetComponent<Collider>() != null && g.GetComponent<Collider>().enabled)
+            ?? list.FirstOrDefault(Shown) ?? list[0];
+    }
+
+    static bool Matches(Transform t, string[] parts) {
+        for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
+            if (t == null || t.name != parts[i]) return false;
+        return true;
     }
 
     static object Parse(string text, Type type) {

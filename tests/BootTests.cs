@@ -12,10 +12,10 @@ public class BootTests {
         var prefs = Path.Combine(Path.GetTempPath(), "boot-" + System.Guid.NewGuid() + ".json");
         Engine.PrefsPath = prefs;
         GameScene.Boot();
-        Play.Wait(0.5f);
+        Play.Wait(3.5f);
         Assert.True(GameObjectHelper.Instance.isFirstRun);
         Assert.Equal(GameState.TITLE, GameObjectHelper.Instance.gameState);
-        Assert.Contains("Title/Name: Linken", Play.Look());
+        Assert.Contains("Title/Name: Title", Play.Look());
 
         Play.Tap("Title");
         Play.Wait(1);
@@ -27,11 +27,16 @@ public class BootTests {
         Assert.Empty(Engine.Errors);
         Assert.True(File.Exists(prefs));
 
+        // a later start reads the file again
+        var later = prefs + ".later.json";
+        File.Copy(prefs, later);
+        Engine.PrefsPath = later;
         GameScene.Boot();
-        Play.Wait(0.5f);
+        Play.Wait(3.5f);
         Assert.False(GameObjectHelper.Instance.isFirstRun);
         Assert.Equal(1234m, GameData.Instance.data.Balance);
         Assert.Empty(Engine.Errors);
         File.Delete(prefs);
+        File.Delete(later);
     }
 }
