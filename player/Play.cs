@@ -156,8 +156,9 @@ public static class Play {
         return n;
     }
 
+    static Camera cam;
     public static Vector2 Screen(GameObject go) {
-        var cam = Camera.main;
+        if (cam == null) cam = Camera.main;
         return cam == null ? Vector2.zero : (Vector2) cam.WorldToScreenPoint(go.transform.position);
     }
 

@@ -4,7 +4,7 @@ using UnityEngine;
 // The start: boots the game's scene, runs its frames and passes the typed lines to it.
 public static class Program {
     public static int Main(string[] args) {
-        GameScene.Boot();
+        if (args.Length > 0 && args[0] == "editor") EditorScene.Build(); else GameScene.Boot();
         Play.Wait(3.5f);
         Console.Write(Play.Look());
         string line;

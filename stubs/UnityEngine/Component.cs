@@ -9,7 +9,7 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject m_go;
-        internal bool awoken;
+        internal bool awoken, filled;
         public GameObject gameObject => m_go;
         public Transform transform => m_go?.transform;
         public override string name { get => m_go?.name; set => m_go.name = value; }

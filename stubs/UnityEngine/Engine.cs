@@ -48,13 +48,14 @@ namespace UnityEngine
         {
             Input.BeginFrame();
             Time.Advance(FixedStep);
-            foreach (var b in Live())
-                if (!b.started && b.isActiveAndEnabled && b.awoken)
+            var live = Live();
+            foreach (var b in live)
+                if (!b.started && !b.destroyed && b.isActiveAndEnabled && b.awoken)
                 {
                     b.started = true;
                     if (Message(b, "Start") is IEnumerator r) StartRoutine(b, r, "Start");
                 }
-            foreach (var b in Live()) if (b.started && b.isActiveAndEnabled) Message(b, "Update");
+            foreach (var b in live) if (Has(b, "Update") && b.started && !b.destroyed && b.isActiveAndEnabled) Message(b, "Update");
             foreach (var c in coroutines.ToList())
             {
                 if (c.done || c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) { c.done = true; continue; }
@@ -70,12 +71,13 @@ namespace UnityEngine
                 if (m == null) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.name + " couldn't be called.");
                 else Invoke(i.owner, m, null);
             }
-            foreach (var b in Live()) if (b.started && b.isActiveAndEnabled) Message(b, "LateUpdate");
+            foreach (var b in live) if (Has(b, "LateUpdate") && b.started && !b.destroyed && b.isActiveAndEnabled) Message(b, "LateUpdate");
             foreach (var d in destroys.ToList())
                 if (Time.now + Eps >= d.due) { destroys.Remove(d); DestroyNow(d.obj); }
             objects.RemoveAll(g => g.destroyed || g.isAsset);
             behaviours.RemoveAll(b => b.destroyed);
         }
+        static bool Has(MonoBehaviour b, string message) => FindMethod(b.GetType(), message, 0) != null;
         internal static List<MonoBehaviour> Live() => behaviours.Where(b => !b.destroyed && !b.gameObject.isAsset).ToList();
 
         public static void PressKey(KeyCode key) => Input.pending.Add(key);
@@ -107,7 +109,7 @@ namespace UnityEngine
             if (!c.awoken)
             {
                 c.awoken = true;
-                FillPlaceholders(c);
+                Fill(c);
                 Message(c, "Awake");
             }
             if (c is Behaviour b && b.enabled && c.gameObject.activeInHierarchy) Enable(b);
@@ -283,7 +285,10 @@ namespace UnityEngine
             finally { buildingAsset = was; }
             foreach (var kv in map)
                 if (kv.Key is Component sc && !(sc is Transform))
+                {
+                    Fill(sc);  // a prefab's blank placeholders are made once and shared by its copies
                     foreach (var f in SerializedFields(sc.GetType())) f.SetValue(kv.Value, CopyValue(f.GetValue(sc), map, 0));
+                }
             root.name = src.name + "(Clone)";
             root.transform.localPosition = pos ?? src.transform.position;
             root.transform.localRotation = rot ?? src.transform.rotation;
@@ -316,6 +321,7 @@ namespace UnityEngine
             return g;
         }
 
+        static void Fill(Component c) { if (!c.filled) { c.filled = true; FillPlaceholders(c); } }
         static void FillPlaceholders(object target, int depth = 0)
         {
             foreach (var f in SerializedFields(target.GetType()))

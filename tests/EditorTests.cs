@@ -1,0 +1,36 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class EditorTests {
+    // Job 27: stage 1 loads with its paths; a typed board size builds that board; a drawn path is saved into the list
+    // the stage came from (the second here), with its screenshot.
+    [Fact]
+    public void LoadBuildDrawSave() {
+        EditorScene.Build();
+        Play.Wait(0.2f);
+        var scu = StageControllerUpgrade.Instance;
+        var stage1 = scu.stageList.stageDefinition[0];
+        Play.Tap("buttonstate", "idx=0");
+        Assert.Equal("Stage 1", scu.stagelabel.text);
+        Assert.Equal(stage1.challenge, string.Join("#", scu.solution));
+        Assert.Equal((int) (stage1.stageSize.x * stage1.stageSize.y), GameObjectHelper.Instance.PiecePanel.childCount);
+
+        Play.Tap("buttonstate1", "idx=2");
+        GameObject.Find("X").GetComponent<UIInput>().value = "4";
+        GameObject.Find("Y").GetComponent<UIInput>().value = "3";
+        Play.Tap("ChangeBoard");
+        Assert.Equal(12, GameObjectHelper.Instance.PiecePanel.childCount);
+        Play.Drag("1", "2", "6");
+        Assert.StartsWith("[FF0000]1 [FF0000]2 [FF0000]6", scu.solutionlabel.text);
+        Play.Tap("Save");
+        var saved = scu.stageList2.stageDefinition[2];
+        Assert.Equal("1#2#6", saved.challenge);
+        Assert.Equal("green#green#green", saved.color);
+        Assert.Equal(new Vector2(4, 3), saved.stageSize);
+        Assert.NotEqual("1#2#6", scu.stageList.stageDefinition[2].challenge);
+        Assert.True(File.Exists("3.png"));
+        File.Delete("3.png");
+        Assert.Empty(Engine.Errors);
+    }
+}
