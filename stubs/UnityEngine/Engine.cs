@@ -72,6 +72,7 @@ namespace UnityEngine
                 else Invoke(i.owner, m, null);
             }
             foreach (var b in live) if (Has(b, "LateUpdate") && b.started && !b.destroyed && b.isActiveAndEnabled) Message(b, "LateUpdate");
+            if (objects.Any(g => g.GetComponent<BoxCollider>()?.isTrigger == true) || Physics.touching.Count > 0) Physics.Triggers();
             foreach (var d in destroys.ToList())
                 if (Time.now + Eps >= d.due) { destroys.Remove(d); DestroyNow(d.obj); }
             objects.RemoveAll(g => g.destroyed || g.isAsset);

@@ -42,6 +42,34 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => RaycastAll(origin, direction, maxDistance, layerMask).Length > 0;
 
+        // OnTriggerEnter/OnTriggerExit(Collider) to both sides while an enabled trigger box starts or stops overlapping another enabled box
+        internal static HashSet<(BoxCollider, BoxCollider)> touching = new HashSet<(BoxCollider, BoxCollider)>();
+        internal static void Triggers()
+        {
+            var boxes = Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<BoxCollider>()).Where(b => b.enabled).ToList();
+            var now = new HashSet<(BoxCollider, BoxCollider)>();
+            foreach (var a in boxes.Where(b => b.isTrigger))
+                foreach (var b in boxes)
+                    if (a != b && !now.Contains((b, a)) && Overlap(a, b)) now.Add((a, b));
+            foreach (var p in now.Where(p => !touching.Contains(p))) { p.Item1.gameObject.SendMessage("OnTriggerEnter", p.Item2, SendMessageOptions.DontRequireReceiver); p.Item2.gameObject.SendMessage("OnTriggerEnter", p.Item1, SendMessageOptions.DontRequireReceiver); }
+            foreach (var p in touching.Where(p => !now.Contains(p) && p.Item1 && p.Item2)) { p.Item1.gameObject.SendMessage("OnTriggerExit", p.Item2, SendMessageOptions.DontRequireReceiver); p.Item2.gameObject.SendMessage("OnTriggerExit", p.Item1, SendMessageOptions.DontRequireReceiver); }
+            touching = now;
+        }
+        // separating axes of two oriented boxes
+        static bool Overlap(BoxCollider a, BoxCollider b)
+        {
+            Vector3[] ua = Axes(a), ub = Axes(b), axes = ua.Concat(ub).Concat(ua.SelectMany(x => ub.Select(y => Vector3.Cross(x, y)))).Where(v => v.sqrMagnitude > 1e-9f).ToArray();
+            Vector3 d = b.transform.TransformPoint(b.center) - a.transform.TransformPoint(a.center);
+            return axes.All(ax => Mathf.Abs(Vector3.Dot(d, ax)) <= Extent(a, ua, ax) + Extent(b, ub, ax));
+        }
+        static Vector3[] Axes(BoxCollider b) => new[] { b.transform.rotation * Vector3.right, b.transform.rotation * Vector3.up, b.transform.rotation * Vector3.forward };
+        static float Extent(BoxCollider b, Vector3[] u, Vector3 ax)
+        {
+            var s = b.transform.lossyScale; float r = 0;
+            for (int i = 0; i < 3; i++) r += Mathf.Abs(Vector3.Dot(u[i], ax)) * Mathf.Abs(b.size[i] * s[i]) / 2f;
+            return r;
+        }
+
         // the ray in the box's own space (position, rotation, lossy scale); a ray starting inside the box does not hit it, as in PhysX
         static bool Hit(BoxCollider b, Vector3 origin, Vector3 dir, out RaycastHit hit)
         {
