@@ -100,6 +100,20 @@ public static partial class GameScene {
 
         BuildInGame();
         BuildScoreBoards();
+        BoardSwapTweens();
+    }
+
+    // arcade board change: on each sub-panel [0] brings its board in from the right, [1] takes it out to the left
+    static void BoardSwapTweens() {
+        foreach (var p in new[] { goh.SubPiecePanel, goh.SubPiecePanel2, goh.SubDummyLinePanel, goh.SubDummyLinePanel2, goh.SubCheckerPanel, goh.SubCheckerPanel2 }) {
+            var pos = p.GetComponents<TweenPosition>();
+            var scale = p.GetComponents<TweenScale>();
+            pos[0].from = new Vector3(1125, 0, 0);
+            pos[0].to = pos[1].from = Vector3.zero;
+            pos[1].to = new Vector3(-1125, 0, 0);
+            scale[0].from = scale[1].to = new Vector3(0.8f, 0.8f, 0.8f);
+            for (int i = 0; i < 2; i++) pos[i].duration = scale[i].duration = 0.5f;
+        }
     }
 
     // the bar over a board: time and moves, items, the option and quit boxes
@@ -113,11 +127,15 @@ public static partial class GameScene {
         var solution = Add<ItemColorSolution>("ColorSolution", sub.transform, typeof(UISprite), typeof(BoxCollider));
         solution.container = items;
         solution.MenuCollider = collider;
+        solution.Animate = true;
+        solution.speed = 0.2f;
         goh.itemColorSolution = solution;
         goh.colorText = new[] { Add<UILabel>("Count", solution.transform) };
         var trackback = Add<Trackback>("Trackback", sub.transform, typeof(UISprite), typeof(BoxCollider));
         trackback.container = items;
         trackback.MenuCollider = collider;
+        trackback.Animate = true;
+        trackback.speed = 0.2f;
         goh.trackback = trackback;
         goh.trackText = new[] { Add<UILabel>("Count", trackback.transform) };
         var skip = Add<SkipArcade>("Skip", sub.transform, typeof(UISprite), typeof(BoxCollider));
@@ -204,5 +222,8 @@ public static partial class GameScene {
         gen.predefinePrefab = pool;
         var frenzy = Resources.Load("Prefabs/FrenzyList") as GameObject;
         if (frenzy != null) gen.frenzyStageList = frenzy.GetComponent<StageListController>();
+        // the words the clear and the time extender flash
+        foreach (var (go, text) in new[] { (goh.Perfect, "Perfect"), (goh.Great, "Great"), (goh.Cool, "Cool"), (goh.TimeAdded, "+15") })
+            go.GetComponent<UILabel>().text = text;
     }
 }

@@ -69,6 +69,7 @@ public static partial class GameScene {
 
         var note = Add<UILabel>("Note", dra.transform, typeof(TweenAlpha), typeof(Note));
         note.Get<TweenAlpha>().from = 0;
+        note.gameObject.SetActive(false);
         set.Note = note.gameObject;
         createStage.Note[k] = note.gameObject;
         var nav = Add<UIPanel>("Nav", dra.transform, typeof(TweenAlpha));
@@ -94,7 +95,6 @@ public static partial class GameScene {
             p.transform.localPosition = new Vector3(1125 * q, 0, 0);
             Go("Widget", p.transform, typeof(UIPanel)).transform.localPosition = new Vector3(-345, 400, 0);
         }
-        list.SetActive(false);
 
         var line = Go("PanelLine", panel.transform);
         set.PanelLine = line;
@@ -112,6 +112,7 @@ public static partial class GameScene {
         Add<UILabel>("Label", t.transform);
         Add<UISprite>("Stars", tile.transform);
         Add<UISprite>("Sprite", tile.transform);
+        tile.Get<UIWidget>().alpha = 0;
         var a = tile.Get<TweenAlpha>();
         a.from = 0;
         a.to = 1;
@@ -187,10 +188,13 @@ public static partial class GameScene {
         return Asset(o);
     }
 
+    // the hint text and the pointing hand (its own panel), in the tutorial's units
     static void BuildTutorial() {
-        var panel = Go("TutorialPanel", ui, typeof(UIPanel));
+        var tutorial = Go("Tutorial", ui).transform;
+        tutorial.localScale = new Vector3(0.15f, 0.15f, 1);
+        var panel = Go("TutorialPanel", tutorial, typeof(UIPanel));
         goh.TutorialPanel = panel;
-        var text = Add<TweenAlpha>("TutorialText", panel.transform, typeof(UIWidget));
+        var text = Add<TweenAlpha>("TutorialText", tutorial, typeof(UIWidget));
         goh.TutorialPanelText = text;
         goh.TutorialLabel = Add<UILabel>("Label", text.transform);
         goh.TutorialCurrency = Add<UISprite>("Currency", text.transform);

@@ -113,6 +113,8 @@ public static partial class GameScene {
         var a = c.Get<TweenAlpha>();
         a.from = 0;
         a.to = 1;
+        // the circles settle before the hole's end hides the menu (a tween cut off by it would finish on the next visit)
+        a.duration = pos.duration = 0.8f;
         c.Hole = S<TweenScale>("Hole").transform;
         c.White = S<TweenScale>("White", typeof(TweenAlpha), typeof(UISprite)).transform;
         c.White2 = S<TweenScale>("White2", typeof(TweenAlpha), typeof(UISprite)).transform;

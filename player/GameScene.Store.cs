@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 // Item store, cash store, sale and notice pop-ups, the effect prefabs.
@@ -13,12 +14,19 @@ public static partial class GameScene {
         bal.Add(Add<UILabel>("Balance", s));
         Button<CloseStore>("Close", s, 850);
         Button<GoToStore2>("CashStore", s, 700);
-        Button<IWantAd>("FreePoints", s, 550);
+        var free = Button<IWantAd>("FreePoints", s, 550);
+        goh.freepoint = new[] { free.Get<UISprite>() };
+        goh.freelabel = new[] { free.transform.FindChild("Label").GetComponent<UILabel>() };
         var items = new[] { (PurchaseItem.Item.SOLUTION, new[] { 1, 3, 5 }), (PurchaseItem.Item.TRACKBACK, new[] { 1, 5, 10 }),
             (PurchaseItem.Item.SKIP, new[] { 1, 5, 15 }), (PurchaseItem.Item.TIME_EXTENDER, new[] { 1, 5, 10 }) };
         float y = 400;
         foreach (var (item, amounts) in items)
             foreach (var n in amounts) Buy(s, item + "_" + n, item, n, y -= 100);
+        // the item counts shown in the store, beside the in-game ones
+        goh.colorText = goh.colorText.Append(Add<UILabel>("SolutionCount", s)).ToArray();
+        goh.trackText = goh.trackText.Append(Add<UILabel>("TrackbackCount", s)).ToArray();
+        goh.skipText = goh.skipText.Append(Add<UILabel>("SkipCount", s)).ToArray();
+        goh.timeExtenderText = goh.timeExtenderText.Append(Add<UILabel>("TimeExtenderCount", s)).ToArray();
 
         // cash store: money for points and goods
         var cash = Go("StoreObject2", ui);
@@ -34,6 +42,7 @@ public static partial class GameScene {
             PurchaseItem.Item.POINTS_50000, PurchaseItem.Item.REMOVE_ADS, PurchaseItem.Item.POINT_DOUBLER,
             PurchaseItem.Item.TIME_EXTENDER_MASTER, PurchaseItem.Item.ZEN_MODE })
             Buy(c, item.ToString(), item, 1, y -= 100);
+        goh.IAPCollider = new[] { c.FindChild("REMOVE_ADS").GetComponent<BoxCollider>() };
         goh.NoAdsPriceHolder = Price(c, "REMOVE_ADS", out goh.NoAdsPriceLabelA, out goh.NoAdsPriceLabelB, out _);
         goh.DoublerPriceHolder = Price(c, "POINT_DOUBLER", out goh.DoublerPriceLabelA, out goh.DoublerPriceLabelB, out goh.DoublerPriceLabelC);
         goh.ExtenderMasterPriceHolder = Price(c, "TIME_EXTENDER_MASTER", out goh.ExtenderMasterPriceLabelA, out goh.ExtenderMasterPriceLabelB, out goh.ExtenderMasterPriceLabelC);
@@ -73,10 +82,16 @@ public static partial class GameScene {
         Button<ClosePopUpStore>("Close", goh.NoAdsPop.transform, -400);
         Button<StorePopUp>("DoublePointInfo", c, -500).popUpType = StorePopUp.PopUpType.DoublePoint;
         Button<StorePopUp>("NoAdsInfo", c, -600).popUpType = StorePopUp.PopUpType.NoAds;
-        goh.SaleIcon = Button<SaleIconClick>("SaleIcon", s, -850).Get<TweenAlpha>();
+        goh.SaleIcon = Button<SaleIconClick>("SaleIcon", ui, -850).Get<TweenAlpha>();
         goh.SaleIcon.gameObject.AddComponent<UIPanel>();
         goh.SaleIcon2 = Button<SaleIconClick>("SaleIcon2", c, -850).Get<TweenAlpha>();
         goh.SaleIcon2.gameObject.AddComponent<UIPanel>();
+        goh.SaleIconScale = goh.SaleIcon.Get<TweenScale>();
+        goh.SaleIconScale2 = goh.SaleIcon2.Get<TweenScale>();
+        // the sale's countdown, on the offer and on both icons
+        goh.SaleTime1 = Add<UILabel>("Time", goh.SalePop.transform);
+        goh.SaleTime2 = Add<UILabel>("Time", goh.SaleIcon.transform);
+        goh.SaleTime3 = Add<UILabel>("Time", goh.SaleIcon2.transform);
         goh.SimpleNotifAlpha = Add<TweenAlpha>("SimpleNotif", ui, typeof(UIPanel), typeof(TweenScale));
         goh.SimpleNotifScale = goh.SimpleNotifAlpha.Get<TweenScale>();
         goh.SimpleNotifText = Add<UILabel>("Text", goh.SimpleNotifAlpha.transform);

@@ -135,6 +135,7 @@ public class Achievement : MonoBehaviour {
 		// Starts a popup only when none is playing. AnimateForward calls this again when it
 		// finishes, so queued unlocks play one after another.
 		if(waitingAnimation.Count > 0 && !isPlaying) {
+			isPlaying = true;
 			StartCoroutine("AnimateForward", 0);
 		}
 	}

@@ -3104,6 +3104,7 @@ public class GameObjectHelper : MonoBehaviour {
             // The scroll to the next set waits until the flash has played, which takes 1.75 s.
             Invoke("NextSet", 0.5f + 1.25f);
         }
+        else Invoke("enablecollider", 1);
 
         // SpecialPass covers one clear only.
         Instance.SpecialPass = false;

@@ -844,6 +844,7 @@ using System.Linq;
 			GainedBalance = (decimal)Mathf.CeilToInt(pieceCount * ArcadeGenerator.Instance.mult * (1.35f+ GameObjectHelper.Instance.zenDiff*0.35f)); //zen mult
 			ArcadeGenerator.Instance.pieceCount += Mathf.CeilToInt(pieceCount * ArcadeGenerator.Instance.mult * (1.35f+ GameObjectHelper.Instance.zenDiff*0.35f));
 			GameData.Instance.data.Balance += (GameData.Instance.data.pointDoubler == 1) ? GainedBalance * 2 : GainedBalance;
+			GameData.Instance.data.lastZenStageCleared++;
 
 			GameData.Instance.Save();
 			
@@ -1181,7 +1182,7 @@ using System.Linq;
 		// Sets are zero-based here. CurrentSet is stored one-based and points at the set of the
 		// next stage.
 		int currentset = Mathf.FloorToInt((float)(Instance.stageNumber / (float)Instance.StagePerSets));
-		GameData.Instance.data.CurrentSet = ((Instance.stageNumber + 1) / Instance.StagePerSets) + 1;
+		GameData.Instance.data.CurrentSet = Mathf.Min(((Instance.stageNumber + 1) / Instance.StagePerSets) + 1, GameObjectHelper.Instance.ScrollViewItem.Count);
 		
 		GameObjectHelper.Instance.TimeText.text = Mathf.Max(0, Mathf.CeilToInt(stageTime - currentStageTimes) ).ToString();
 		GameObjectHelper.Instance.ScorePanel.UpdateText();

@@ -6,7 +6,7 @@ using System;
 using System.Xml.Serialization;
 
 /// <summary>
-/// Shows how many stages in this list are finished, out of 20.
+/// Shows how many stages in this list are finished, out of 40.
 /// </summary>
 public class Note : MonoBehaviour
 {
@@ -26,7 +26,7 @@ public class Note : MonoBehaviour
 		{
 			// Recounted every 0.15 seconds instead of on events, so the label follows changes on
 			// its own.
-			lbl.text = (stage.Count(x => x.isFinished == true)).ToString() + " / 20";
+			lbl.text = (stage.Count(x => x.isFinished == true)).ToString() + " / 40";
 			yield return new WaitForSeconds(0.15f);
 		}
 	}

@@ -146,4 +146,18 @@ public class UICenterOnChild : MonoBehaviour {
 public class UIWrapContent : MonoBehaviour {
 	// The game's NGUI copy held the set page that stays shown here.
 	public GameObject exception;
+	Vector2 mClip = new Vector2(float.NaN, float.NaN);
+
+	// cullContent: when the panel has scrolled, the children within half a view and one child (a view wide here) of its centre
+	// are shown, the others hidden.
+	void LateUpdate () {
+		UIPanel p = NGUITools.FindInParents<UIPanel>(gameObject);
+		if (p == null || p.clipOffset == mClip) return;
+		mClip = p.clipOffset;
+		float centre = p.baseClipRegion.x + mClip.x - transform.localPosition.x;
+		for (int i = 0; i < transform.childCount; ++i) {
+			Transform t = transform.GetChild(i);
+			if (t.gameObject != exception) t.gameObject.SetActive(Mathf.Abs(t.localPosition.x - centre) < 1.5f * p.baseClipRegion.z);
+		}
+	}
 }
