@@ -90,7 +90,13 @@ public static partial class GameScene {
         goh.ZenPanel = zen;
         zen.SetActive(false);
         goh.zenDiffLabel = Add<UILabel>("Difficulty", zen.transform);
-        playZen = Button<GoToStageZen>("PlayZen", zen.transform, -950, "Play");
+        // Play shows once Zen mode is bought (GameObjectHelper.ZenOwned); until then the purchase prompt and its store button
+        goh.zenPurchased = Go("Purchased", zen.transform);
+        goh.zenNotPurchased = Go("NotPurchased", zen.transform);
+        goh.ZenPurchaseAlpha = Add<UILabel>("BuyZen", goh.zenNotPurchased.transform, typeof(TweenAlpha)).Get<TweenAlpha>();
+        goh.ZenPurchaseAlpha.GetComponent<UILabel>().text = "Zen mode";
+        goh.StoreZen = Button<GoToStore2>("StoreZen", goh.zenNotPurchased.transform, -950, "Store").gameObject.AddComponent<TweenAlpha>();
+        playZen = Button<GoToStageZen>("PlayZen", goh.zenPurchased.transform, -950, "Play");
         playZen.outlineScale = Add<TweenScale>("Outline", playZen.transform, typeof(TweenAlpha), typeof(UISprite));
         playZen.outlineAlpha = playZen.outlineScale.Get<TweenAlpha>();
         goh.PlayZen = playZen.Get<TweenAlpha>();

@@ -48,9 +48,6 @@ public static partial class GameScene {
         goh.ExtenderMasterPriceHolder = Price(c, "TIME_EXTENDER_MASTER", out goh.ExtenderMasterPriceLabelA, out goh.ExtenderMasterPriceLabelB, out goh.ExtenderMasterPriceLabelC);
         goh.DoublerPriceHolder2 = Add<UISprite>("DoublerPriceHolder2", c, typeof(BoxCollider));
         goh.ExtenderMasterPriceHolder2 = Add<UISprite>("ExtenderMasterPriceHolder2", c, typeof(BoxCollider));
-        var zen = Go("ZenMode", c);
-        goh.zenPurchased = Go("Purchased", zen.transform);
-        goh.zenNotPurchased = Go("NotPurchased", zen.transform);
         bal.Add(Add<UILabel>("Balance", goh.HomeArcade.transform));
         goh.balText = bal.ToArray();
 

@@ -290,6 +290,17 @@ public class ArcadeTests {
         Play.Wait(4);
         Assert.Equal(GameState.ZENHOME, H.gameState);
         Assert.Contains("ZenPanel/Difficulty: Easy", Play.Look());
+        // Zen mode is sold: Play shows only once it is bought (paid here by the test's own call to the billing stand-in)
+        Assert.DoesNotContain("PlayZen", Play.Look());
+        AndroidInAppPurchaseManager.instance.MarkPaidForTest("zen_mode");
+        Play.Tap("StoreZen");
+        Play.Wait(1);
+        Play.Tap("ZEN_MODE");
+        Play.Wait(1);
+        Play.Tap("Store2/Back");
+        Play.Wait(1);
+        Assert.Equal(GameState.ZENHOME, H.gameState);
+        Assert.Contains("ZenPanel/Purchased/PlayZen/Label: Play", Play.Look());
         foreach (var (arrow, label) in new[] { ("Easier", "Hard"), ("Easier", "Normal"), ("Easier", "Easy"), ("Harder", "Normal") }) {
             Play.Tap(arrow);
             Assert.Equal(label, H.zenDiffLabel.text);

@@ -129,20 +129,9 @@ public class MenuTests {
         Assert.Empty(Engine.Errors);
     }
 
-    // the game server stand-in on REST.host's port (GameServerAddress), started as the store's server test starts it
-    static System.Diagnostics.Process Server([System.Runtime.CompilerServices.CallerFilePath] string source = null) {
-        var dir = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(source)), "stubs/GameServer");
-        if (!File.Exists(Path.Combine(dir, "bin/Debug/net10.0/GameServer.dll")))
-            System.Diagnostics.Process.Start("dotnet", "build \"" + dir + "\"").WaitForExit();
-        var server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet",
-            "\"" + Path.Combine(dir, "bin/Debug/net10.0/GameServer.dll") + "\" " + new Uri(REST.host).Port) { RedirectStandardOutput = true });
-        Assert.StartsWith("GameServer listening", server.StandardOutput.ReadLine());
-        return server;
-    }
-
     [Fact]
     public void Job21_SocialConnectFriendsScoresDisconnectShare() {
-        var server = Server();
+        var server = Fresh.Server();
         try {
             ArcadeHome();
             Tap("Tutorial", 2, GameState.ARCADETUTORIAL);

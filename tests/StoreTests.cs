@@ -210,18 +210,8 @@ public class StoreTests {
     // back to the menu; no network has an ad, so none shows.
     [Fact]
     public void InterstitialsFollowTheServersSettings() {
-        var dir = Path.Combine(Path.GetTempPath(), "server-" + Guid.NewGuid());
-        Directory.CreateDirectory(dir);
-        var root = Path.GetDirectoryName(Path.GetDirectoryName(Source()));
-        var bin = Path.Combine(root, "stubs/GameServer/bin/Debug/net10.0");
-        if (!File.Exists(Path.Combine(bin, "GameServer.dll")))
-            System.Diagnostics.Process.Start("dotnet", "build \"" + Path.Combine(root, "stubs/GameServer") + "\"").WaitForExit();
-        foreach (var f in Directory.GetFiles(bin)) File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
-        File.WriteAllText(Path.Combine(dir, "adsettings.json"), "{\"p1\":[4,3,0,1,2],\"p2\":[1,2],\"t\":[30,350,1200,30,30],\"f\":[0,0,0,0,0],\"o\":[250,1,1]}");
-        var server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet",
-            "\"" + Path.Combine(dir, "GameServer.dll") + "\" " + new Uri(REST.host).Port) { RedirectStandardOutput = true });
+        var server = Fresh.Server("{\"p1\":[4,3,0,1,2],\"p2\":[1,2],\"t\":[30,350,1200,30,30],\"f\":[0,0,0,0,0],\"o\":[250,1,1]}");
         try {
-            Assert.StartsWith("GameServer listening", server.StandardOutput.ReadLine());
             Fresh.MainMenu();
             var ads = AdsController.Instance;
             var clock = System.Diagnostics.Stopwatch.StartNew();
@@ -250,21 +240,6 @@ public class StoreTests {
         } finally {
             server.Kill();
             server.WaitForExit();
-            Directory.Delete(dir, true);
         }
-    }
-}
-
-// REST.host is read once per process: point it, before any test sends, at a free port of this machine where the server
-// test starts the server stand-in (unless GAME_SERVER is already set).
-static class GameServerAddress {
-    [System.Runtime.CompilerServices.ModuleInitializer]
-    internal static void Init() {
-        if (Environment.GetEnvironmentVariable("GAME_SERVER") != null) return;
-        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((System.Net.IPEndPoint) probe.LocalEndpoint).Port;
-        probe.Stop();
-        Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + port);
     }
 }
