@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using static GameScene;
 
 // The stage editor's scene, built in code: the two stage lists and their buttons, the board panels, the labels,
 // the size inputs and the change-board and save buttons.
@@ -77,26 +78,5 @@ public static class EditorScene {
         Engine.MarkAsset(go);
         go.SetActive(true);
         return go.transform;
-    }
-
-    static GameObject Root(string name) {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        return go;
-    }
-
-    static GameObject Go(string name, Transform parent) {
-        var go = new GameObject(name);
-        go.transform.parent = parent;
-        go.transform.localPosition = Vector3.zero;
-        go.transform.localScale = Vector3.one;
-        return go;
-    }
-
-    static T Add<T>(string name, Transform parent, params Type[] more) where T : Component {
-        var go = Go(name, parent);
-        var c = go.AddComponent<T>();
-        foreach (var t in more) go.AddComponent(t);
-        return c;
     }
 }

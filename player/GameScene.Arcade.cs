@@ -11,6 +11,7 @@ public static partial class GameScene {
         var home = Go("HomeArcade", arcade.transform, typeof(UIPanel), typeof(TweenAlpha));
         goh.HomeArcade = home;
         goh.HomeAlpha = home.Get<TweenAlpha>();
+        goh.HomeAlpha.from = 0;  // the home starts shown; leaving it for the tutorial or the leaderboard fades it out
         var title = Add<UILabel>("Title", home.transform, typeof(TweenPosition), typeof(TweenAlpha));
         title.text = "Arcade";
         playArcade = Button<GoToStageArcade>("PlayZ", home.transform, -950, "Play");

@@ -94,13 +94,13 @@ public static partial class GameScene {
     }
 
     // --- helpers ---
-    static GameObject Root(string name) {
+    internal static GameObject Root(string name) {
         var go = new GameObject(name);
         go.SetActive(false);
         return go;
     }
 
-    static GameObject Go(string name, Transform parent, params Type[] types) {
+    internal static GameObject Go(string name, Transform parent, params Type[] types) {
         GameObject go;
         if (parent == null) go = Root(name);
         else {
@@ -113,7 +113,7 @@ public static partial class GameScene {
         return go;
     }
 
-    static T Add<T>(string name, Transform parent, params Type[] more) where T : Component {
+    internal static T Add<T>(string name, Transform parent, params Type[] more) where T : Component {
         var go = Go(name, parent);
         var c = go.AddComponent<T>();
         foreach (var t in more) go.AddComponent(t);

@@ -123,15 +123,16 @@ public class FacebookController : MonoBehaviour {
 	/// posted.
 	/// </summary>
 	public void PostNativeScreenshot(string text) {
-		StartCoroutine(PostScreenshot(text));
+		StartCoroutine(PostScreenshot(screenshot => SPFacebook.instance.PostImage(text, screenshot)));
 	}
 
-	IEnumerator PostScreenshot(string text) {
+	// Also TwitterController's: the screen once drawn, posted, then the pop-ups put back.
+	public static IEnumerator PostScreenshot(System.Action<Texture2D> post) {
 		yield return new WaitForEndOfFrame();
 		Texture2D screenshot = new Texture2D(Screen.width, Screen.height);
 		screenshot.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
 		screenshot.Apply();
-		SPFacebook.instance.PostImage(text, screenshot);
+		post(screenshot);
 
 		GameObjectHelper.Instance.NotifHighScore.transform.localPosition = GameObjectHelper.Instance.TNotifHighScore;
 		GameObjectHelper.Instance.NotifPopUpFade.transform.localPosition = GameObjectHelper.Instance.TNotifPopUpFade;

@@ -76,19 +76,7 @@ public class StageListAnimation : MonoBehaviour {
 		Back.collider.enabled = true;
 		helper.CurrentStageListContainer.SetActive(true);
 
-		// ClearedStageAnimation leaves long delays on these.
-		TweenPosition panel = GetComponent<TweenPosition>();
-		TweenAlpha note = Note.GetComponent<TweenAlpha>();
-		panel.delay = SymbolScale.delay = SymbolScale2.delay = SymbolRot.delay = note.delay = 0;
-		Play(panel, true);
-		Play(Line, true);
-		Play(Line2, true);
-		Play(Back, true);
-		Play(SymbolScale, true);
-		Play(SymbolScale2, true);
-		Play(SymbolRot, true);
-		Play(note, false);
-		FadeNav(0);
+		TweenPosition panel = PlayPage(true);
 
 		foreach (GoToStage stage in helper.CurrentStageListContainer.GetComponentsInChildren<GoToStage>()) {
 			Play(stage.GetComponent<TweenPosition>(), true);
@@ -112,18 +100,7 @@ public class StageListAnimation : MonoBehaviour {
 		}
 		Back.collider.enabled = false;
 
-		TweenPosition panel = GetComponent<TweenPosition>();
-		TweenAlpha note = Note.GetComponent<TweenAlpha>();
-		panel.delay = SymbolScale.delay = SymbolScale2.delay = SymbolRot.delay = note.delay = 0;
-		Play(panel, false);
-		Play(Line, false);
-		Play(Line2, false);
-		Play(Back, false);
-		Play(SymbolScale, false);
-		Play(SymbolScale2, false);
-		Play(SymbolRot, false);
-		Play(note, true);
-		FadeNav(1);
+		TweenPosition panel = PlayPage(false);
 
 		foreach (GoToStage stage in helper.CurrentStageListContainer.GetComponentsInChildren<GoToStage>()) {
 			TweenAlpha alpha = stage.GetComponent<TweenAlpha>();
@@ -148,6 +125,18 @@ public class StageListAnimation : MonoBehaviour {
 		helper.scrollView.enabled = true;
 		if (isBack)
 			helper.gameState = GameState.SET_SELECTION;
+	}
+
+	// The page's own tweens, forward to open and backward to close; ClearedStageAnimation leaves long delays on some.
+	TweenPosition PlayPage(bool open) {
+		TweenPosition panel = GetComponent<TweenPosition>();
+		TweenAlpha note = Note.GetComponent<TweenAlpha>();
+		panel.delay = SymbolScale.delay = SymbolScale2.delay = SymbolRot.delay = note.delay = 0;
+		foreach (UITweener tween in new UITweener[] { panel, Line, Line2, Back, SymbolScale, SymbolScale2, SymbolRot })
+			Play(tween, open);
+		Play(note, !open);
+		FadeNav(open ? 0 : 1);
+		return panel;
 	}
 
 	void FadeNav(float to) {

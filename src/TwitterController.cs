@@ -23,19 +23,6 @@ public class TwitterController : MonoBehaviour {
 	/// posted.
 	/// </summary>
 	public void PostNativeScreenshot(string text) {
-		StartCoroutine(PostScreenshot(text));
-	}
-
-	IEnumerator PostScreenshot(string text) {
-		yield return new WaitForEndOfFrame();
-		Texture2D screenshot = new Texture2D(Screen.width, Screen.height);
-		screenshot.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
-		screenshot.Apply();
-		SPTwitter.instance.Post(text, screenshot);
-
-		GameObjectHelper.Instance.NotifHighScore.transform.localPosition = GameObjectHelper.Instance.TNotifHighScore;
-		GameObjectHelper.Instance.NotifPopUpFade.transform.localPosition = GameObjectHelper.Instance.TNotifPopUpFade;
-		GameObjectHelper.Instance.SaleIcon.transform.localPosition = GameObjectHelper.Instance.TSaleIcon;
-		GameObjectHelper.Instance.containerSocial.alpha = 1f;
+		StartCoroutine(FacebookController.PostScreenshot(screenshot => SPTwitter.instance.Post(text, screenshot)));
 	}
 }
