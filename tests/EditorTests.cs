@@ -4,7 +4,7 @@ using Xunit;
 
 public class EditorTests {
     // Job 27: stage 1 loads with its paths; a typed board size builds that board; a drawn path is saved into the list
-    // the stage came from (the second here), with its screenshot.
+    // the stage came from (the second here), with its screenshot; lines never cross.
     [Fact]
     public void LoadBuildDrawSave() {
         EditorScene.Build();
@@ -31,6 +31,10 @@ public class EditorTests {
         Assert.NotEqual("1#2#6", scu.stageList.stageDefinition[2].challenge);
         Assert.True(File.Exists("3.png"));
         File.Delete("3.png");
+        // a line may not cross another: 7-4 crosses 3-8 (the segments' trigger boxes overlap)
+        Play.Drag("3", "8");
+        Play.Drag("7", "4");
+        Assert.Equal("1#2#6#3#8", string.Join("#", scu.solution));
         Assert.Empty(Engine.Errors);
     }
 }
