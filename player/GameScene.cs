@@ -58,7 +58,18 @@ public static partial class GameScene {
         Add<TipsDispenser>("TipsDispenser", m).tipsList = new List<string>(System.Linq.Enumerable.Repeat("", 12));
         Add<PushMessaging>("PushMessaging", m);
         Add<DebugMode>("DebugMode", m);
-        Add<Leaderboard>("Leaderboard", m);
+        var board = Add<Leaderboard>("Leaderboard", m);
+        // the board's tabs: whose scores (You, Google, Facebook) and which span (the Week and All time labels)
+        var tabs = new List<GameObject> { goh.weekLabel.gameObject, goh.alltimeLabel.gameObject };
+        foreach (var t in new[] { "You", "Google", "Facebook" }) {
+            tabs.Add(Add<UILabel>(t, goh.LeaderboardContainer.transform).gameObject);
+            tabs[tabs.Count - 1].GetComponent<UILabel>().text = t;
+        }
+        foreach (var t in tabs) {
+            t.transform.localPosition = new Vector3(-450 + 225 * (tabs.IndexOf(t) % 5), tabs.IndexOf(t) < 2 ? 700 : 800, 0);
+            t.AddComponent<BoxCollider>();
+            t.AddComponent<UIButton>().onClick.Add(new EventDelegate(board, "Show" + t.name));
+        }
         Add<FacebookController>("FacebookController", m);
         Add<TwitterController>("TwitterController", m);
         BuildStageController(m);

@@ -119,6 +119,13 @@ public class Leaderboard : MonoBehaviour {
 		}
 	}
 
+	// The board's tabs: whose scores, and which span.
+	public void ShowYou() { leaderboardType = "you"; Refresh(); }
+	public void ShowGoogle() { leaderboardType = "google"; Refresh(); }
+	public void ShowFacebook() { leaderboardType = "facebook"; Refresh(); }
+	public void ShowWeek() { isWeek = true; Refresh(); }
+	public void ShowAllTime() { isWeek = false; Refresh(); }
+
 	/// <summary>
 	/// Shows the rows of the board of leaderboardType, or that board's empty state while its
 	/// service is not connected.

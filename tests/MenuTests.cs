@@ -105,17 +105,17 @@ public class MenuTests {
         Assert.Contains("Grid/Row0/name: You", look);
         Assert.Contains("Grid/Row0/score: 1,500", look);
         Assert.Contains("Grid/Row1/score: 900", look);
-        Back(3, GameState.ARCADEHOME);
-
-        // the Google board (the board the scene's tab chose) comes from the Google Play stand-in
-        Leaderboard.Instance.leaderboardType = "google";
-        Tap("ArcadePanel/StoreAndSocial/Leaderboard", 2, GameState.ARCADELEADERBOARD);
+        // the Google tab: its board comes from the Google Play stand-in; the Facebook one is empty until connected
+        Play.Tap("LeaderboardContainer/Google");
         Assert.Contains("Grid/Row0/name: Local Player", Play.Look());
         Assert.Contains("Grid/Row0/score: 1,500", Play.Look());
+        Play.Tap("LeaderboardContainer/Facebook");
+        Assert.True(H.emptyFBLeaderboard.activeSelf);
+        Assert.False(H.leaderboardGrid.activeSelf);
+        Play.Tap("LeaderboardContainer/You");
         Tap("BackButton", 3, GameState.ARCADEHOME);
 
         // from the result board of a run (quit at once; back there opens the board): back goes home
-        Leaderboard.Instance.leaderboardType = "you";
         Play.Tap("PlayZ");
         Play.Wait(4);
         Back(1, GameState.OPTION);
