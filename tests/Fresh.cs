@@ -10,6 +10,7 @@ public static class Fresh {
     public static void Boot(string prefs = null) {
         Engine.PrefsPath = prefs ?? Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid() + ".json");
         PluginStubs.Reset();
+        UnityEngine.Random.seed = 1;  // the same game each run of the tests
         GameScene.Boot();
         Play.Wait(3.5f);
     }
