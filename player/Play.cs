@@ -163,7 +163,7 @@ public static class Play {
     }
 
     // A shown object by name or path, else the first shown object carrying that game script with the given field values,
-    // else a new object carrying it (the button the scene held). Objects on the screen come first.
+    // else, where the scene holds none, a new object carrying it (the button the scene held). Objects on the screen come first.
     public static GameObject Target(string target, params string[] fields) {
         var parts = target.Split('/');
         var named = fields.Length == 0 ? Engine.SceneObjects.Where(g => g.activeInHierarchy && Matches(g.transform, parts)).ToList() : null;
@@ -182,9 +182,15 @@ public static class Play {
             return null;
         }
         var parsed = values.Select(v => (v.field, value: Parse(v.text, v.field.FieldType))).ToList();
-        var found = UnityEngine.Object.FindObjectsOfType(type).Select(c => ((Component) c).gameObject)
+        var held = Engine.SceneObjects.Where(g => g.GetComponent(type) != null)
             .Where(g => parsed.All(v => Equals(v.field.GetValue(g.GetComponent(type)), v.value))).ToList();
+        var found = held.Where(g => g.activeInHierarchy).ToList();
         if (found.Count > 0) return Best(found);
+        // the scene's own button, hidden now (e.g. Zen's Play before Zen mode is bought), takes no touch
+        if (held.Count > 0) {
+            Out.WriteLine(target + " is not shown now");
+            return null;
+        }
         var go = new GameObject(type.Name);
         go.SetActive(false);
         go.AddComponent<BoxCollider>();

@@ -292,6 +292,9 @@ public class ArcadeTests {
         Assert.Contains("ZenPanel/Difficulty: Easy", Play.Look());
         // Zen mode is sold: Play shows only once it is bought (paid here by the test's own call to the billing stand-in)
         Assert.DoesNotContain("PlayZen", Play.Look());
+        Play.Tap("GoToStageZen");
+        Play.Wait(2);
+        Assert.Equal(GameState.ZENHOME, H.gameState);
         AndroidInAppPurchaseManager.instance.MarkPaidForTest("zen_mode");
         Play.Tap("StoreZen");
         Play.Wait(1);
