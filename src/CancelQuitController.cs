@@ -15,7 +15,8 @@ public class CancelQuitController : MonoBehaviour {
 			GameObjectHelper.Instance.sound.PlayOneShot(GameObjectHelper.Instance.BackSound);
 		}
 		// Cancelling the quit confirmation takes the user back to the option box, not out of the
-		// menu.
+		// menu, as the back key does.
+		GameObjectHelper.Instance.ShowOption();
 		GameObjectHelper.Instance.ShowOptionBox(true);
 		GameObjectHelper.Instance.ShowConfirmBox(false);
 		Invoke("coll",1f);

@@ -91,10 +91,10 @@ public class ItemColorSolution : UIDragDropItem {
 						color = sp.targetcolor;
 						GameStageController.Instance.UsedColorHint.Add(color);
 					}else{
-						// Rainbow picks the first colour in colorList that has no hint yet. If
-						// none is left, color stays empty.
+						// Rainbow picks the first colour in colorList that has no hint yet and is on
+						// the board. If none is left, color stays empty.
 						for(int i=0;i<GameStageController.Instance.colorList.Count;i++){
-							if(!GameStageController.Instance.UsedColorHint.Contains(GameStageController.Instance.colorList[i])){
+							if(!GameStageController.Instance.UsedColorHint.Contains(GameStageController.Instance.colorList[i]) && GameStageController.Instance.stageColor.Split('#').Contains(GameStageController.Instance.colorList[i])){
 								GameStageController.Instance.UsedColorHint.Add(GameStageController.Instance.colorList[i]);
 								color = GameStageController.Instance.colorList[i];
 								break;

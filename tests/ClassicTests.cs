@@ -243,6 +243,7 @@ public class ClassicTests {
         Assert.Equal(GameState.CONFIRM_OPTION, H.gameState);
         Play.Tap("ConfirmBox/No");
         Play.Wait(1);
+        Assert.Equal(GameState.OPTION, H.gameState);
         var look = Play.Look();
         Assert.Contains("OptionBox/Quit/Label", look);
         Assert.DoesNotContain("ConfirmBox/Yes/Label", look);

@@ -108,4 +108,19 @@ public class PuzzleRuleTests {
         Assert.Equal(start + 500, data.Balance);
         Assert.Empty(Engine.Errors);
     }
+
+    // The solution item dropped on the rainbow piece 5 solves a colour the board holds (no green here): orange, then red.
+    [Fact]
+    public void SolutionOnARainbowPieceTakesABoardColour() {
+        Stage(1);
+        GameData.Instance.data.colorSolution = 2;
+        Play.Drag("ColorSolution", "5");
+        Play.Wait(2);
+        Assert.Equal(new[] { 1, 0, 0, 1, 2, 1, 1, 0 }, Visits());
+        Assert.Equal(1, GameData.Instance.data.colorSolution);
+        Play.Drag("ColorSolution", "5");
+        Play.Wait(2);
+        Assert.Equal(GameState.SCOREBOARD, GameObjectHelper.Instance.gameState);
+        Assert.Empty(Engine.Errors);
+    }
 }
