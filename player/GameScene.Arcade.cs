@@ -14,7 +14,8 @@ public static partial class GameScene {
         goh.HomeAlpha.from = 0;  // the home starts shown; leaving it for the tutorial or the leaderboard fades it out
         var title = Add<UILabel>("Title", home.transform, typeof(TweenPosition), typeof(TweenAlpha));
         title.text = "Arcade";
-        playArcade = Button<GoToStageArcade>("PlayZ", home.transform, -950, "Play");
+        // Play stays beside the home, which a run hides: it fades in on the home and on the leaderboard after a run
+        playArcade = Button<GoToStageArcade>("PlayZ", arcade.transform, -950, "Play");
         playArcade.gameObject.AddComponent<TweenPosition>();
         playArcade.outlineScale = Add<TweenScale>("Outline", playArcade.transform, typeof(TweenAlpha), typeof(UISprite));
         playArcade.outlineAlpha = playArcade.outlineScale.Get<TweenAlpha>();
@@ -49,7 +50,7 @@ public static partial class GameScene {
         // leaderboard, social, tutorial carousel
         var social = Add<UIPanel>("StoreAndSocial", arcade.transform, typeof(TweenAlpha));
         goh.StoreAndSocial = social.Get<TweenAlpha>();
-        goh.showLeaderboardScript = Button<ShowLeaderboard>("Leaderboard", social.transform, 0);
+        Button<ShowLeaderboard>("Leaderboard", social.transform, 0);
         goh.showSocial = Button<ShowSocial>("Social", social.transform, 0);
         goh.showTutorial = Button<ShowTutorial>("Tutorial", social.transform, 0);
         var lb = Slide(Add<TweenPosition>("LeaderboardContainer", arcade.transform));
@@ -205,7 +206,11 @@ public static partial class GameScene {
         goh.tipsCur = Add<UISprite>("TipCurrency", goh.tipsContent.transform);
         var board = Button<ShowLeaderboard>("Leaderboard", arcade.transform, -700);
         board.showPlay = true;
+        goh.showLeaderboardScript = board;  // the back key on the score board opens the board as this button does
         goh.leaderboardClicker = board.Get<BoxCollider>();
+        // the share buttons, kept out of the screenshot they post
+        goh.containerSocial = Add<UIWidget>("Share", arcade.transform);
+        Share(goh.containerSocial.transform, -850);
 
         var notif = Add<UIPanel>("NotifArcadePop", ui, typeof(TweenAlpha), typeof(TweenScale), typeof(TweenScale));
         goh.NotifArcadePop = notif.Get<TweenAlpha>();
@@ -232,5 +237,15 @@ public static partial class GameScene {
         // the words the clear and the time extender flash
         foreach (var (go, text) in new[] { (goh.Perfect, "Perfect"), (goh.Great, "Great"), (goh.Cool, "Cool"), (goh.TimeAdded, "+15") })
             go.GetComponent<UILabel>().text = text;
+    }
+
+    // the Facebook and Twitter buttons that post the score's screenshot
+    static void Share(Transform parent, float y) {
+        foreach (var type in new[] { SocialType.Facebook, SocialType.Twitter }) {
+            var b = Button<ShareHighScore>(type.ToString(), parent, y, type.ToString());
+            b.transform.localPosition = new Vector3(type == SocialType.Facebook ? -200 : 200, y, 0);
+            b.type = type;
+            b.textToShare = "My arcade score";
+        }
     }
 }

@@ -35,6 +35,12 @@ public static partial class GameScene {
 
         BuildBoard();
         BuildTutorial();
+
+        // the end screen once the last stage of the last set is cleared
+        goh.ThankYou = Go("ThankYou", ui);
+        Add<UILabel>("Label", goh.ThankYou.transform).text = "Thank you for playing";
+        Button<Restart>("Restart", goh.ThankYou.transform, -600);
+        goh.ThankYou.SetActive(false);
     }
 
     // a set page: the set's panel, its symbol, lock, note, nav arrows, progress, and its 40 stage tiles
@@ -73,6 +79,7 @@ public static partial class GameScene {
         set.Note = note.gameObject;
         createStage.Note[k] = note.gameObject;
         var nav = Add<UIPanel>("Nav", dra.transform, typeof(TweenAlpha));
+        nav.Get<TweenAlpha>().from = 0;  // the arrows start shown; a drag fades them out and the centred page's fade back in
         set.Nav = nav.gameObject;
         page.Get<ItemScript>().nav = nav.Get<TweenAlpha>();
         foreach (var d in new[] { NavController.Direction.Left, NavController.Direction.RIght }) {

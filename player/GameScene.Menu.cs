@@ -73,6 +73,8 @@ public static partial class GameScene {
         achievements.AchivementContainer = list;
         achievements.otherBtn = credits.Get<TweenAlpha>();
         var hideAchievement = Button<HideAchievement>("CloseAchievements", list.transform, 900, "Close");
+        var googlePlay = Button<UIButton>("GooglePlay", list.transform, 900, "Google Play");
+        googlePlay.transform.localPosition = new Vector3(450, 900, 0);
         goh.hideAchievement = hideAchievement;
         hideAchievement.LongBG = longBG;
         hideAchievement.AchievementContainer = list;
@@ -92,12 +94,18 @@ public static partial class GameScene {
             popup.UIRealName[i] = Add<UILabel>("Name", row.transform);
             popup.UIDesc[i] = Add<UILabel>("Description", row.transform);
         }
+        googlePlay.onClick.Add(new EventDelegate(popup, "PGSUI"));
 
         foreach (var s in new MonoBehaviour[] { credits, hideCredit, achievements, hideAchievement }) MenuTweens(s);
 
         var sound = Button<SoundButtonController>("SoundButton", ui, 900, "Sound");
         sound.transform.localPosition = new Vector3(450, 900, 0);
         goh.soundIcon = sound.Get<UISprite>();
+        var music = Button<UIButton>("MusicButton", ui, 900, "Music");
+        music.transform.localPosition = new Vector3(250, 900, 0);
+        music.onClick.Add(new EventDelegate(goh, "ToggleMusic"));
+        goh.musicIcon = music.Get<UISprite>();
+        goh.music = Add<AudioSource>("Music", goh.transform);
     }
 
     static StartCircle Circle(string name, GameMode mode, float y) {

@@ -66,7 +66,7 @@ public static partial class GameScene {
         goh.NotifHighScore = Pop("NotifHighScore");
         goh.NewHighScoreText = Add<UILabel>("Score", goh.NotifHighScore.transform);
         Button<CloseHighScorePopUp>("Close", goh.NotifHighScore.transform, -400);
-        Button<ShareHighScore>("Share", goh.NotifHighScore.transform, -200);
+        Share(goh.NotifHighScore.transform, -200);
         goh.NotifPop = Pop("NotifPop");
         Button<CancelNotif>("Close", goh.NotifPop.transform, -400);
         Button<IWantAd>("Again", goh.NotifPop.transform, -200).isRepeat = true;

@@ -65,10 +65,20 @@ public static partial class GameScene {
             tabs.Add(Add<UILabel>(t, goh.LeaderboardContainer.transform).gameObject);
             tabs[tabs.Count - 1].GetComponent<UILabel>().text = t;
         }
+        // the glow under the chosen one of the three board tabs
+        var tb = Add<TabController>("Tabs", goh.LeaderboardContainer.transform, typeof(UISprite));
+        tb.transform.localPosition = new Vector3(225, 800, 0);
+        tb.Get<UISprite>().SetDimensions(675, 100);
+        tb.Glow = Add<UISprite>("Glow", tb.transform);
+        tb.tabCount = 3;
         foreach (var t in tabs) {
             t.transform.localPosition = new Vector3(-450 + 225 * (tabs.IndexOf(t) % 5), tabs.IndexOf(t) < 2 ? 700 : 800, 0);
             t.AddComponent<BoxCollider>();
             t.AddComponent<UIButton>().onClick.Add(new EventDelegate(board, "Show" + t.name));
+            if (tabs.IndexOf(t) < 2) continue;
+            var item = t.AddComponent<TabItemController>();
+            item.tabNum = tabs.IndexOf(t) - 1;
+            item.tb = tb;
         }
         Add<FacebookController>("FacebookController", m);
         Add<TwitterController>("TwitterController", m);

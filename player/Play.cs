@@ -19,19 +19,20 @@ public static class Play {
         switch (w[0].ToLowerInvariant()) {
             case "tap": if (args.Length > 0) Tap(args[0], args.Skip(1).ToArray()); break;
             case "drag": Drag(args); break;
+            case "type": if (args.Length > 1) Type(args[0], string.Join(" ", args.Skip(1))); break;
             case "key": if (args.Length > 0) Key(args[0]); break;
             case "answer": Answer(args.Length > 0 && args[0].ToLowerInvariant() == "yes"); break;
             case "wait": Wait(args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 1); break;
             case "look": Out.Write(Look()); break;
             case "quit": Quit(); break;
-            default: Out.WriteLine("? tap TARGET [field=value ...] | drag A B ... | key NAME | answer yes|no | wait SECONDS | look | quit"); break;
+            default: Out.WriteLine("? tap TARGET [field=value ...] | drag A B ... | type TARGET TEXT | key NAME | answer yes|no | wait SECONDS | look | quit"); break;
         }
         return !Engine.QuitRequested;
     }
 
     public static void Tap(string target, params string[] fields) {
         var go = Target(target, fields);
-        if (go == null) return;
+        if (go == null || Faded(go)) return;
         var col = go.GetComponent<Collider>();
         if (col != null && !col.enabled) {
             Out.WriteLine(Name(go) + " takes no touch now");
@@ -50,7 +51,7 @@ public static class Play {
     public static void Drag(params string[] targets) {
         var path = targets.Select(t => Point(t) != null ? null : Target(t)).ToArray();
         var points = targets.Select((t, i) => Point(t) ?? (path[i] != null ? Screen(path[i]) : (Vector2?) null)).ToArray();
-        if (path.Length == 0 || path[0] == null || points.Any(p => p == null)) return;
+        if (path.Length == 0 || path[0] == null || points.Any(p => p == null) || Faded(path[0])) return;
         var a = path[0];
         Vector2 at = points[0].Value;
         UICamera.lastTouchPosition = at;
@@ -75,6 +76,27 @@ public static class Play {
         }
         a.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         Wait(Settle);
+    }
+
+    // selects the input and types the text as the keyboard would: its value replaced, then submitted
+    public static void Type(string target, string text) {
+        var go = Target(target);
+        if (go == null || Faded(go)) return;
+        var input = go.GetComponent<UIInput>();
+        if (input == null) {
+            Out.WriteLine(Name(go) + " takes no typing");
+            return;
+        }
+        input.value = text;
+        input.Submit();
+        Wait(Settle);
+    }
+
+    // NGUI touches no widget it would not draw: its alpha, times that of every UIRect above it, below 0.001
+    static bool Faded(GameObject go) {
+        if (Alpha(go.transform) >= 0.001f) return false;
+        Out.WriteLine(Name(go) + " is not shown now");
+        return true;
     }
 
     static Vector2? Point(string t) {
@@ -163,7 +185,8 @@ public static class Play {
     }
 
     // A shown object by name or path, else the first shown object carrying that game script with the given field values,
-    // else, where the scene holds none, a new object carrying it (the button the scene held). Objects on the screen come first.
+    // else, where the scene holds no object carrying it at all, a new object carrying it (the button the scene held).
+    // Objects on the screen come first.
     public static GameObject Target(string target, params string[] fields) {
         var parts = target.Split('/');
         var named = fields.Length == 0 ? Engine.SceneObjects.Where(g => g.activeInHierarchy && Matches(g.transform, parts)).ToList() : null;
@@ -182,16 +205,16 @@ public static class Play {
             return null;
         }
         var parsed = values.Select(v => (v.field, value: Parse(v.text, v.field.FieldType))).ToList();
-        var held = Engine.SceneObjects.Where(g => g.GetComponent(type) != null)
-            .Where(g => parsed.All(v => Equals(v.field.GetValue(g.GetComponent(type)), v.value))).ToList();
-        var found = held.Where(g => g.activeInHierarchy).ToList();
+        var held = Engine.SceneObjects.Where(g => g.GetComponent(type) != null && !invented.Contains(g)).ToList();
+        var found = held.Where(g => g.activeInHierarchy && parsed.All(v => Equals(v.field.GetValue(g.GetComponent(type)), v.value))).ToList();
         if (found.Count > 0) return Best(found);
-        // the scene's own button, hidden now (e.g. Zen's Play before Zen mode is bought), takes no touch
+        // the scene's own button, hidden now (e.g. Zen's Play before Zen mode is bought) or none with those values, takes no touch
         if (held.Count > 0) {
             Out.WriteLine(target + " is not shown now");
             return null;
         }
         var go = new GameObject(type.Name);
+        invented.Add(go);
         go.SetActive(false);
         go.AddComponent<BoxCollider>();
         var added = go.AddComponent(type);
@@ -199,6 +222,9 @@ public static class Play {
         go.SetActive(true);
         return go;
     }
+
+    // the buttons the player added for scripts the scene holds none of
+    static readonly System.Collections.Generic.HashSet<GameObject> invented = new System.Collections.Generic.HashSet<GameObject>();
 
     // what a finger would hit first: a shown object taking touches, then any shown one, then any
     static GameObject Best(System.Collections.Generic.List<GameObject> list) {

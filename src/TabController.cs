@@ -47,8 +47,8 @@ public class TabController : MonoBehaviour {
 		else
 		{
 			// Centres the glow on tab i. For example, with width 600, tabCount 3 and i 2, the
-			// position is floor((2-3+1.5)*600/3) = 100.
-			Glow.transform.localPosition = new Vector3(Mathf.FloorToInt((i-tabCount+1.5f)*width/tabCount), 0, 0);
+			// position is floor((2-0.5-1.5)*600/3) = 0.
+			Glow.transform.localPosition = new Vector3(Mathf.FloorToInt((i-0.5f-tabCount/2f)*width/tabCount), 0, 0);
 			Glow.type = UISprite.Type.Filled; Glow.type = UISprite.Type.Simple;
 			Glow.SetDimensions(Mathf.FloorToInt(width/tabCount),height);
 		}

@@ -43,6 +43,8 @@ public class AdsAndBillingRuleTests {
     [Fact]
     public void BillingGrantsPerProductAndUnpaidNothing() {
         OpenStore();
+        GameData.Instance.isArcadeSale = 1;  // the arcade pack's sale is on: its icon shows in the cash store
+        GameData.Instance.arcadeSaleLimit = DateTime.Now.AddHours(1);
         Play.Tap("StoreObject/Store/CashStore");
         Play.Wait(1);
         var billing = AndroidInAppPurchaseManager.instance;

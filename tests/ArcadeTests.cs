@@ -154,6 +154,16 @@ public class ArcadeTests {
         Assert.Contains("NotifHighScore/Score: [ffffff]" + final.ToString("#,##0"), look);
         Assert.Equal(GameState.NOTIFARCADEHIGHSCORE, H.gameState);
         Assert.Equal(final, MenuTests.Saved().lastScore);
+
+        // a second run from the leaderboard that the result board opens
+        Play.Tap("NotifHighScore/Close");
+        Play.Wait(1);
+        Assert.Equal(GameState.ARCADESCOREBOARD, H.gameState);
+        Play.Tap("ArcadeScoreboard/Leaderboard");
+        Play.Wait(2);
+        Assert.Equal(GameState.ARCADELEADERBOARD, H.gameState);
+        Play.Tap("PlayZ");
+        UntilInGame();
         Assert.Empty(Engine.Errors);
     }
 

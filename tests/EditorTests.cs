@@ -17,8 +17,8 @@ public class EditorTests {
         Assert.Equal((int) (stage1.stageSize.x * stage1.stageSize.y), GameObjectHelper.Instance.PiecePanel.childCount);
 
         Play.Tap("buttonstate1", "idx=2");
-        GameObject.Find("X").GetComponent<UIInput>().value = "4";
-        GameObject.Find("Y").GetComponent<UIInput>().value = "3";
+        Play.Type("X", "4");
+        Play.Type("Y", "3");
         Play.Tap("ChangeBoard");
         Assert.Equal(12, GameObjectHelper.Instance.PiecePanel.childCount);
         Play.Drag("1", "2", "6");

@@ -63,6 +63,7 @@ public class MenuTests {
         Tap("Achievements", 2, GameState.ACHIEVEMENT);
         Assert.Contains("AchievementContainer/Row5/Name: Orion", Play.Look());
         Assert.Contains("AchievementContainer/Row0/Name: Hidden", Play.Look());
+        Assert.Contains("[Google Play] achievements:", Printed(() => Play.Tap("AchievementContainer/GooglePlay")));
         Tap("CloseAchievements", 2, GameState.MAINMENU);
         Tap("Achievements", 2, GameState.ACHIEVEMENT);
         Back(2, GameState.MAINMENU);
@@ -106,10 +107,13 @@ public class MenuTests {
         Assert.Contains("Grid/Row0/score: 1,500", look);
         Assert.Contains("Grid/Row1/score: 900", look);
         // the Google tab: its board comes from the Google Play stand-in; the Facebook one is empty until connected
+        var glow = GameObject.Find("LeaderboardContainer/Tabs/Glow").GetComponent<UISprite>();
         Play.Tap("LeaderboardContainer/Google");
+        Assert.Equal((0f, 225), (glow.transform.localPosition.x, glow.width));
         Assert.Contains("Grid/Row0/name: Local Player", Play.Look());
         Assert.Contains("Grid/Row0/score: 1,500", Play.Look());
         Play.Tap("LeaderboardContainer/Facebook");
+        Assert.True(glow.invert && glow.type == UISprite.Type.Filled);
         Assert.True(H.emptyFBLeaderboard.activeSelf);
         Assert.False(H.leaderboardGrid.activeSelf);
         Play.Tap("LeaderboardContainer/You");
@@ -152,8 +156,8 @@ public class MenuTests {
             SPFacebook.instance.friendsIds.Add("100000000000002");
             Leaderboard.submitScore(1200);
             Play.Wait(1);
-            Leaderboard.Instance.leaderboardType = "facebook";
             Tap("ArcadePanel/StoreAndSocial/Leaderboard", 2, GameState.ARCADELEADERBOARD);
+            Play.Tap("LeaderboardContainer/Facebook");
             var clock = System.Diagnostics.Stopwatch.StartNew();
             while (D.dataFacebookAllTime[1].Score == 0 && clock.Elapsed.TotalSeconds < 10) Engine.Step();
             var look = Play.Look();
@@ -182,10 +186,10 @@ public class MenuTests {
             // sharing the high score: the pop-ups leave the picture and come back after the post
             Step(() => Play.Key("F2"), 1, GameState.NOTIFARCADEHIGHSCORE);
             var at = H.NotifHighScore.transform.localPosition;
-            Play.Tap("ShareHighScore", "type=Facebook", "textToShare=My score");
-            Play.Tap("ShareHighScore", "type=Twitter", "textToShare=My tweet");
-            Assert.Contains("My score", SPFacebook.instance.Posts);
-            Assert.Contains("My tweet", SPTwitter.instance.Posts);
+            Play.Tap("NotifHighScore/Facebook");
+            Play.Tap("NotifHighScore/Twitter");
+            Assert.Contains("My arcade score", SPFacebook.instance.Posts);
+            Assert.Contains("My arcade score", SPTwitter.instance.Posts);
             Assert.Equal(at, H.NotifHighScore.transform.localPosition);
             Assert.Equal(1f, H.containerSocial.alpha);
             Assert.Empty(Engine.Errors);
@@ -211,10 +215,16 @@ public class MenuTests {
 
     [Fact]
     public void Job23_SoundButtonAndMutedNextStart() {
-        var prefs = Prefs("\"music\":0");
-        MainMenu(prefs);
+        MainMenu(Prefs(""));
+        Assert.False(H.music.mute);
+        Play.Tap("MusicButton");
         Assert.True(H.music.mute);
         Assert.Equal("icon-no-music", H.musicIcon.spriteName);
+        Play.Tap("MusicButton");
+        Assert.False(H.music.mute);
+        Assert.Equal("icon-music", H.musicIcon.spriteName);
+        Assert.Equal(1, PlayerPrefs.GetInt("music"));
+        Play.Tap("MusicButton");
         Assert.False(H.sound.mute);
         Play.Tap("SoundButton");
         Assert.True(H.sound.mute);
@@ -231,6 +241,7 @@ public class MenuTests {
         Assert.True(H.sound.mute && !H.sound.enabled);
         Assert.Equal("icon-no-sound", H.soundIcon.spriteName);
         Assert.True(H.music.mute);
+        Assert.Equal("icon-no-music", H.musicIcon.spriteName);
         Assert.Empty(Engine.Errors);
     }
 
@@ -363,15 +374,25 @@ public class MenuTests {
 
     [Fact]
     public void Job28_RestartReloadsTheGame() {
-        MainMenu(Prefs(""));
+        Classic.Boot(() => { for (int i = 0; i < 399; i++) D.ClearedStage[i] = 7; for (int s = 2; s <= 10; s++) D.UnlockedSet.Add(s); });
+        Play.Tap("Container/Classic");
+        Play.Wait(3);
+        Play.Tap("Set1/Panel/DeviceResolutionAdjuster/Nav/Right");
+        Play.Wait(2);
+        Classic.OpenSet(10, false);
+        Classic.PlayStage(399);
+        Classic.Solve();
+        Play.Wait(1.5f);
+        Play.Tap("ScorePanel/Next");
+        Play.Wait(3);
+        Assert.Contains("ThankYou/Restart/Label: Restart", Play.Look());
         var before = H;
-        D.Balance = 777;
-        GameData.Instance.Save();
-        Play.Tap("Restart");
+        var balance = D.Balance;
+        Play.Tap("ThankYou/Restart");
         Play.Wait(3.5f);
         Assert.NotSame(before, H);
         Assert.Equal(GameState.TITLE, H.gameState);
-        Assert.Equal(777m, D.Balance);
+        Assert.Equal(balance, D.Balance);
         Tap("Title", 1, GameState.MAINMENU);
         Assert.Empty(Engine.Errors);
     }

@@ -1,4 +1,5 @@
 // Stand-in for NGUI: widgets and panels (UIRect, UIWidget, UILabel, UISprite, UI2DSprite, UIPanel, UISlider, UIInput, UIRoot, NGUIText).
+using System.Collections.Generic;
 using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour {
@@ -74,8 +75,16 @@ public class UISlider : MonoBehaviour {
 }
 
 public class UIInput : MonoBehaviour {
+	public static UIInput current;
+	public List<EventDelegate> onSubmit = new List<EventDelegate>();
+	public List<EventDelegate> onChange = new List<EventDelegate>();
 	[SerializeField] string mValue = "";
-	public string value { get { return mValue; } set { mValue = value; } }
+	public string value {
+		get { return mValue; }
+		set { if (mValue == value) return; mValue = value; current = this; EventDelegate.Execute(onChange); current = null; }
+	}
+
+	public void Submit () { current = this; EventDelegate.Execute(onSubmit); current = null; }
 }
 
 public class UIRoot : MonoBehaviour {
