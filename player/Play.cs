@@ -205,11 +205,11 @@ public static class Play {
             return null;
         }
         var parsed = values.Select(v => (v.field, value: Parse(v.text, v.field.FieldType))).ToList();
-        var held = Engine.SceneObjects.Where(g => g.GetComponent(type) != null && !invented.Contains(g)).ToList();
+        var held = Engine.SceneObjects.Where(g => g.GetComponent(type) != null).ToList();
         var found = held.Where(g => g.activeInHierarchy && parsed.All(v => Equals(v.field.GetValue(g.GetComponent(type)), v.value))).ToList();
         if (found.Count > 0) return Best(found);
         // the scene's own button, hidden now (e.g. Zen's Play before Zen mode is bought) or none with those values, takes no touch
-        if (held.Count > 0) {
+        if (held.Any(g => !invented.Contains(g))) {
             Out.WriteLine(target + " is not shown now");
             return null;
         }

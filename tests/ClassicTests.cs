@@ -34,6 +34,19 @@ public static class Classic {
         }
     }
 
+    // from the main menu: set 10 (the arrow beside set 1), its last stage cleared, then Next
+    public static void ClearLastStage() {
+        Play.Tap("Container/Classic");
+        Play.Wait(3);
+        Play.Tap("Set1/Panel/DeviceResolutionAdjuster/Nav/Right");
+        Play.Wait(2);
+        OpenSet(10, false);
+        PlayStage(399);
+        Solve();
+        Play.Wait(1.5f);
+        Play.Tap("ScorePanel/Next");
+    }
+
     // a later run of a save made by setup, at the main menu
     public static void Boot(System.Action setup) {
         Fresh.Boot();
@@ -160,15 +173,7 @@ public class ClassicTests {
         Play.Wait(1);
         for (int i = 360; i < 398; i++) D.ClearedStage[i] = 7;
         D.UnlockedSet.Add(10);
-        Play.Tap("Container/Classic");
-        Play.Wait(3);
-        Play.Tap("Set1/Panel/DeviceResolutionAdjuster/Nav/Right");
-        Play.Wait(2);
-        Classic.OpenSet(10, false);
-        Classic.PlayStage(399);
-        Classic.Solve();
-        Play.Wait(1.5f);
-        Play.Tap("ScorePanel/Next");
+        Classic.ClearLastStage();
         Play.Wait(6);
         Assert.Equal(GameState.SET_SELECTION, H.gameState);
         Assert.Equal(10, D.CurrentSet);

@@ -375,15 +375,7 @@ public class MenuTests {
     [Fact]
     public void Job28_RestartReloadsTheGame() {
         Classic.Boot(() => { for (int i = 0; i < 399; i++) D.ClearedStage[i] = 7; for (int s = 2; s <= 10; s++) D.UnlockedSet.Add(s); });
-        Play.Tap("Container/Classic");
-        Play.Wait(3);
-        Play.Tap("Set1/Panel/DeviceResolutionAdjuster/Nav/Right");
-        Play.Wait(2);
-        Classic.OpenSet(10, false);
-        Classic.PlayStage(399);
-        Classic.Solve();
-        Play.Wait(1.5f);
-        Play.Tap("ScorePanel/Next");
+        Classic.ClearLastStage();
         Play.Wait(3);
         Assert.Contains("ThankYou/Restart/Label: Restart", Play.Look());
         var before = H;
