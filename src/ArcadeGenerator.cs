@@ -866,7 +866,7 @@ public class ArcadeGenerator : MonoBehaviour
       if (isCompleted)
       {
         isCompleted = false;
-        for (int ctr = (int)(stageSize.x * stageSize.y); ctr > (int)((stageSize.x - 1) * stageSize.y); ctr--)
+        for (int ctr = (int)(stageSize.x * stageSize.y); ctr > (int)(stageSize.x * (stageSize.y - 1)); ctr--)
         {
           if (thisSolution.Contains(ctr))
           {

@@ -95,7 +95,7 @@ public class ArcadeScoreAnimation : MonoBehaviour {
 
 		// t is normalised, rising by deltaTime/0.8 per frame, so the count runs about 0.8 s
 		// whatever the frame rate; Lerp clamps t above 1.
-		while (t < dur) {
+		while (t < 1) {
 			float newA =  Mathf.Lerp(balanceTween, (float)GameData.Instance.data.Balance, t);
 			float newB =  Mathf.Lerp(gainedBalanceTween, 0, t);
 			float newStreak = Mathf.Lerp(0, GameStageController.Instance.maxPerfectStreak, t); 

@@ -260,8 +260,7 @@ public class ArcadeTemplate
 				ArcadeDirectionTemplate dir = this.prisonedMovement [i];
 				if (this.prisonedMovement [i].priority == min && this.prisonedMovement [i].color == ArcadeGenerator.Instance.ColorList [ArcadeGenerator.Instance.currentPrepare]) {
 					// Priority is cleared before the entry goes back so it cannot match a later
-					// Reset. The RemoveAll below still uses min, which was captured earlier, so
-					// this change does not affect it.
+					// Reset.
 					dir.priority = 0;
 					ArcadeTemplate temp2 = dir.owner;
 					temp2.availableMovement.Add (dir);
@@ -269,8 +268,9 @@ public class ArcadeTemplate
 				}
 			}
 			// Entries are removed only after the loop above has finished, because removing while
-			// iterating would shift the indices that loop uses.
-			this.prisonedMovement.RemoveAll (x => x.priority == min && x.color == ArcadeGenerator.Instance.ColorList [ArcadeGenerator.Instance.currentPrepare]);
+			// iterating would shift the indices that loop uses. The released ones are those now
+			// back in their owner's availableMovement.
+			this.prisonedMovement.RemoveAll (x => x.owner.availableMovement.Contains (x));
 		}
 
 		// Runs even when nothing was released. When order reaches exactly 10 the cell stops being

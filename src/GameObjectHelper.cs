@@ -512,9 +512,9 @@ public class GameObjectHelper : MonoBehaviour {
     }
 
     public bool AdPolicy() {
-        // The counter resets whenever the stored day-of-month differs from today's. Ads stay
+        // The counter resets whenever the stored date differs from today's. Ads stay
         // allowed while AdsLimit is 20 or less, so the limit is first hit at 21.
-        if (GameData.Instance.data.lastAdDate.Day != DateTime.Now.Day) {
+        if (GameData.Instance.data.lastAdDate.Date != DateTime.Now.Date) {
             GameData.Instance.data.AdsLimit = 0;
             GameData.Instance.data.lastAdDate = DateTime.Now;
         }
@@ -2681,13 +2681,13 @@ public class GameObjectHelper : MonoBehaviour {
         piece[0].isFinished = true;
         for (int i = 0; i < chk.Count; i++) {
             float t = 0;
-            while (t < speed + xFactor) {
+            while (t < 1) {
                 // The link grows from 0 to 316 wide. When it passes 80% (253) it jumps to the end
                 // to save frames.
                 float newA = Mathf.Lerp(0, 316, t);
                 chk[i].width = Mathf.CeilToInt(newA);
                 if ((float) chk[i].width / 316f > 0.8) {
-                    t = speed + xFactor;
+                    t = 1;
                 }
 
                 yield return null;

@@ -580,10 +580,10 @@ public class GamePieceController : MonoBehaviour {
 			// Another checker on the same line (parallel, or opposite within 1 degree) is treated
 			// as overlap rather than a crossing. The link is hidden, and a warning shows only past
 			// distance 2, and only if that checker does not belong to the previous piece of this
-			// colour.
+			// colour (a colour with one entry has none).
 			if (Mathf.Abs (Mathf.Abs (rotation2 - rotation) - 180) < 1 || Mathf.Abs (rotation2 - rotation) < 1) {
 				GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().width = 0;
-				if (Vector3.Distance (GameObjectHelper.Instance.CurrentChecker.position, GameObjectHelper.Instance.cam.ScreenToWorldPoint(UICamera.lastTouchPosition)) > 2 && !prevPiece(GameObjectHelper.Instance.CurrentChecker.GetComponent<CheckerStatus>().color).checker.Contains(query.collider.transform)) {
+				if (Vector3.Distance (GameObjectHelper.Instance.CurrentChecker.position, GameObjectHelper.Instance.cam.ScreenToWorldPoint(UICamera.lastTouchPosition)) > 2 && (prevPiece(GameObjectHelper.Instance.CurrentChecker.GetComponent<CheckerStatus>().color) == null || !prevPiece(GameObjectHelper.Instance.CurrentChecker.GetComponent<CheckerStatus>().color).checker.Contains(query.collider.transform))) {
 					if (GameObjectHelper.Instance.OutlineObstacle == null) {
 						GameObjectHelper.Instance.OutlineObstacle = SelvilinPoolManager.Spawn (GameObjectHelper.Instance.OutlineTemplate3.gameObject, Vector3.zero, Quaternion.identity);
 						

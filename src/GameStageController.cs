@@ -801,7 +801,7 @@ using System.Linq;
 				}
 			}
 			
-		} else if(singleStageTime > -(Instance.stageChallenge.Length * PERFECT_COEFF * .6f)){
+		} else if(singleStageTime > -(pieceCount * PERFECT_COEFF * .6f)){
 			perfectStreak = 0;
 			greatCount++;
 			

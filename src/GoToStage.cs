@@ -61,6 +61,11 @@ public class GoToStage : MonoBehaviour {
 		GameObjectHelper.Instance.CurrentBack.collider.enabled=false;
 		GameObjectHelper.Instance.BulletAlpha.delay=0f;
 		
+		// The tween endpoints set in the scene are saved here, because mypos is pointed at a
+		// fixed spot below and ex restores them.
+		from = mypos.from;
+		to = mypos.to;
+		
 		// On the first run the menu tween steps are skipped and the other buttons are only reset
 		// to the start of their fades.
 		if(GameObjectHelper.Instance.isFirstRun==false)
@@ -70,11 +75,6 @@ public class GoToStage : MonoBehaviour {
 			
 			GameObjectHelper.Instance.ShowStoreTop(false);
 			GameObjectHelper.Instance.ShowBullet(false);
-			
-			// The tween endpoints set in the scene are saved here, because mypos is pointed at a
-			// fixed spot below and ex restores them.
-			from = mypos.from;
-			to = mypos.to;
 			
 			// All other stage buttons fade out in reverse, and this one slides to (385,-480,0).
 			for(int i=0;i<alpha.Count;i++)

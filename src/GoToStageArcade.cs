@@ -137,7 +137,7 @@ public class GoToStageArcade : MonoBehaviour
         ArcadeGenerator.Instance.prepareGameStage();
         ArcadeGenerator.Instance.adjustDiff(-1);
 
-        if (GameObjectHelper.Instance.zenDiff != 2 && ArcadeGenerator.isArcadePrepared == false)
+        if (ArcadeGenerator.isArcadePrepared == false)
         {
             ArcadeGenerator.Instance.prepareArcade();
         }

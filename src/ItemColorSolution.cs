@@ -115,7 +115,8 @@ public class ItemColorSolution : UIDragDropItem {
 					}
 					GameStageController.Instance.currentcolor = color;
 					
-					GameData.Instance.data.colorSolution--;
+					// The tutorial pass lets a use through with none in stock; it spends nothing then.
+					if(GameData.Instance.data.colorSolution>0) GameData.Instance.data.colorSolution--;
 					if(GameObjectHelper.Instance.gameMode==GameMode.Classic){
 						GameData.Instance.data.solutionUsage++;
 						// Tag is set then stage, both two digits. For example, stageNumber 45 with

@@ -133,7 +133,7 @@ public class NotifArcadeController : MonoBehaviour {
 			else if(t[i] == 6) val += 2;
 			else if(t[i] == 7) val += 3;
 		}
-		// Points over 120 give the bar fill; three points on each of 20 stages reaches only 0.5.
+		// Points over 120 give the bar fill; three points on each of a set's 40 stages fill it.
 		GameObjectHelper.Instance.ProgressList[a].value = (val / 120f);
 		GameObjectHelper.Instance.CurrentPanel.GetComponent<StageListAnimation>().Back.GetComponent<StageListAnimationReverse>().OnClick();
 	}

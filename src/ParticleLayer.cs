@@ -7,7 +7,8 @@ public class ParticleLayer : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
 	{
-		// Draws the particles behind sorting order 0.
+		// Draws the particles on the named sorting layer, behind sorting order 0.
+		particleSystem.renderer.sortingLayerName = LayerName;
 		particleSystem.renderer.sortingOrder = -1;	
 	}
 	

@@ -282,8 +282,8 @@ public class PieceController : MonoBehaviour {
                 StageControllerUpgrade.Instance.colorsolution.Add(currentcolor[currentcolor.Count - 1]);
 			}else{
                         // Dragging back over the piece before the current one undoes the last
-                        // step; needs solution to hold at least two entries.
-                        if (StageControllerUpgrade.Instance.solution[StageControllerUpgrade.Instance.solution.Count - 2] == gameObject.name)
+                        // step, once solution holds at least two entries.
+                        if (StageControllerUpgrade.Instance.solution.Count > 1 && StageControllerUpgrade.Instance.solution[StageControllerUpgrade.Instance.solution.Count - 2] == gameObject.name)
                         {
                             GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().order++;
                             GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().current--;

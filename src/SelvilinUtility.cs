@@ -138,26 +138,21 @@ public class SelvilinUtility : MonoBehaviour {
 			if(myPos == potentialTarget)
 				continue;
 			
-			// The tolerance shift is written to the candidate's localPosition and is never undone.
-			// Repeated calls keep moving the same objects.
+			// The tolerance widens the side check; the candidate itself is not moved.
 			if(rule == PositionRule.GreaterThanX){
-				potentialTarget.localPosition = new Vector3(potentialTarget.localPosition.x + tolerance, potentialTarget.localPosition.y, potentialTarget.localPosition.z);
-				if(potentialTarget.position.x < myPos.position.x)
+				if(potentialTarget.position.x + tolerance < myPos.position.x)
 					continue;
 			}
 			else if(rule == PositionRule.GreaterThanY){
-				potentialTarget.localPosition = new Vector3(potentialTarget.localPosition.x, potentialTarget.localPosition.y + tolerance, potentialTarget.localPosition.z);
-				if(potentialTarget.position.y < myPos.position.y)
+				if(potentialTarget.position.y + tolerance < myPos.position.y)
 					continue;
 			}
 			else if(rule == PositionRule.LessThanX){
-				potentialTarget.localPosition = new Vector3(potentialTarget.localPosition.x - tolerance, potentialTarget.localPosition.y, potentialTarget.localPosition.z);
-				if(potentialTarget.position.x > myPos.position.x)
+				if(potentialTarget.position.x - tolerance > myPos.position.x)
 					continue;
 			}
 			else if(rule == PositionRule.LessThanY){
-				potentialTarget.localPosition = new Vector3(potentialTarget.localPosition.x, potentialTarget.localPosition.y - tolerance, potentialTarget.localPosition.z);
-				if(potentialTarget.position.y > myPos.position.y)
+				if(potentialTarget.position.y - tolerance > myPos.position.y)
 					continue;
 			}
 			
@@ -233,8 +228,6 @@ public class SelvilinUtility : MonoBehaviour {
 	}
 	
 	public IEnumerator DoChangeBG(AudioClip newAudio){
-		instance.BG.clip = newAudio;
-		
 		// Fades out over about one second, then plays the new clip unless the source is muted,
 		// then fades in to full volume over about one second.
 		for(float t = 0f; t < 1f; t += Time.deltaTime/1f) {
@@ -244,6 +237,7 @@ public class SelvilinUtility : MonoBehaviour {
 			yield return null;
 		}
 		
+		instance.BG.clip = newAudio;
 		if(!instance.BG.mute)
 			instance.BG.Play();
 		

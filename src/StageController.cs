@@ -143,6 +143,9 @@ public class StageController : MonoBehaviour {
         Application.CaptureScreenshot("          ");
     }
     public void ChangeBoard() {
+        // The size is read from the input fields named "X" and "Y". Text that is not a number
+        // makes float.Parse throw before anything is destroyed.
+        Instance.stageSize = new Vector2(float.Parse(GameObject.Find("X").GetComponent<UIInput>().value), float.Parse(GameObject.Find("Y").GetComponent<UIInput>().value));
         for (int i = GameObjectHelper.Instance.PiecePanel.childCount - 1; i >= 0; i--)
         {
             GameObject obj = GameObjectHelper.Instance.PiecePanel.GetChild(i).gameObject;
@@ -167,9 +170,6 @@ public class StageController : MonoBehaviour {
         // Clears the current selection, which could otherwise point at destroyed pieces after a
         // rebuild.
         GameObjectHelper.Instance.CurrentChecker = GameObjectHelper.Instance.CurrentPiece = null;      
-        // The size is read from the input fields named "X" and "Y". Text that is not a number
-        // makes float.Parse throw before anything is rebuilt.
-        Instance.stageSize = new Vector2(float.Parse(GameObject.Find("X").GetComponent<UIInput>().value), float.Parse(GameObject.Find("Y").GetComponent<UIInput>().value));
         Instance.stageChallenge = "1#2#3#4#5#6#7#8#9#10#11#12#13#14#15#16#17#18#19#20#21#22#23#24#25";
         this.Create();
     }

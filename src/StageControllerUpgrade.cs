@@ -244,11 +244,13 @@ public class StageControllerUpgrade : MonoBehaviour
 
     /// <summary>
     /// Rebuilds an empty board from the X and Y input fields. float.Parse throws if either field is
-    /// not a number. The tap order, colours and current selection are cleared first so nothing
-    /// points at destroyed tiles.
+    /// not a number, before the board is touched. The tap order, colours and current selection are
+    /// cleared first so nothing points at destroyed tiles.
     /// </summary>
     public void ChangeBoard()
     {
+        Instance.stageSize = new Vector2(float.Parse(GameObject.Find("X").GetComponent<UIInput>().value),
+            float.Parse(GameObject.Find("Y").GetComponent<UIInput>().value));
         for (int i = GameObjectHelper.Instance.PiecePanel.childCount - 1; i >= 0; --i)
         {
             GameObject removal = GameObjectHelper.Instance.PiecePanel.GetChild(i).gameObject;
@@ -272,8 +274,6 @@ public class StageControllerUpgrade : MonoBehaviour
 		Instance.colorindex = -1;
         GameObjectHelper.Instance.CurrentChecker =
         GameObjectHelper.Instance.CurrentPiece = null;
-        Instance.stageSize = new Vector2(float.Parse(GameObject.Find("X").GetComponent<UIInput>().value),
-            float.Parse(GameObject.Find("Y").GetComponent<UIInput>().value));
         Instance.stageChallenge = "1#2#3#4#5#6#7#8#9#10#11#12#13#14#15#16#17#18#19#20#21#22#23#24#25#26#27#28#29#30#31#32#33#34#35#36#37#38#39#40#41#42#43#44#45#46#47#48#49";
         Create();
     }
@@ -281,15 +281,15 @@ public class StageControllerUpgrade : MonoBehaviour
     /// <summary>
     /// Replays the saved tap order onto the board. Each entry of solution is a tile name. A tile
     /// listed n times gets order lowered by n, current raised by n, and n colours added.
-    /// colorsolution must be at least as long as solution. When stageChallenge is empty, the lists
-    /// keep whatever they already held.
+    /// colorsolution must be at least as long as solution; colours past the tap order are dropped.
+    /// When stageChallenge is empty, the lists keep whatever they already held.
     /// </summary>
     public void RedefineValue()
     {
 		if (Instance.stageChallenge != string.Empty)
 		{
 			solution = Instance.stageChallenge.Split(new string[] { "#" }, StringSplitOptions.None).ToList<string>();
-			colorsolution = Instance.stageColor.Split(new string[] { "#" }, StringSplitOptions.None).ToList<string>();
+			colorsolution = Instance.stageColor.Split(new string[] { "#" }, StringSplitOptions.None).Take(solution.Count).ToList<string>();
 		}
 		for (int i = 0; i < solution.Count; i++)
         {

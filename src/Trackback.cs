@@ -117,7 +117,8 @@ public class Trackback : UIDragDropItem {
         }
 
         stage.currentcolor = color;
-        GameData.Instance.data.trackback--;
+        // The tutorial pass lets a use through with none in stock; it spends nothing then.
+        if (GameData.Instance.data.trackback > 0) GameData.Instance.data.trackback--;
         GameData.Instance.Save();
 
         // For example, stageNumber 45 with 40 stages per set logs "Item:Used:Traceback:02:06".
@@ -181,6 +182,8 @@ public class Trackback : UIDragDropItem {
                     chksize.Add(sprite.width);
                 } else {
                     sprite.width = 0;
+                    sprite.GetComponent<CheckerStatus>().Reset();
+                    SelvilinPoolManager.Despawn(sprite.gameObject);
                 }
                 // Only one checker is hidden per step.
                 previousCheckers.RemoveAt(k);
@@ -212,7 +215,7 @@ public class Trackback : UIDragDropItem {
 
         for (int i = chk.Count - 1; i >= 0; i--) {
             float t = 0f;
-            while (t < speed + xFactor) {
+            while (t < 1f) {
                 float newWidth = UnityEngine.Mathf.Lerp(chksize[i], 0f, t);
                 chk[i].width = UnityEngine.Mathf.CeilToInt(newWidth);
                 yield return null;

@@ -290,6 +290,25 @@ public class ArcadeTests {
         Assert.Empty(Engine.Errors);
     }
 
+    // Slip: a Zen difficulty of Hard, chosen at the zen home, kept the next arcade run from preparing its stage pool.
+    [Fact]
+    public void ArcadeAfterZenHardPreparesItsPool() {
+        NewProcess();
+        MenuTests.MainMenu(MenuTests.Prefs("\"arcadeTutorial\":1"));
+        Play.Tap("Container/Zen");
+        Play.Wait(4);
+        Play.Tap("Easier");
+        Assert.Equal(2, H.zenDiff);
+        Play.Key("Escape");
+        Play.Wait(3);
+        Play.Tap("Container/Arcade");
+        Play.Wait(2.5f);
+        Play.Tap("PlayZ");
+        UntilInGame();
+        Assert.True(ArcadeGenerator.isArcadePrepared);
+        Assert.Empty(Engine.Errors);
+    }
+
     // Job 13: the difficulty arrows cycle both ways (left from Easy is Hard), a Normal run pays each clear at 1.7 a piece,
     // quitting ends the run and reports it.
     [Fact]

@@ -47,11 +47,12 @@ public static class Classic {
         Play.Tap("ScorePanel/Next");
     }
 
-    // a later run of a save made by setup, at the main menu
+    // a later run of a save made by setup, at the main menu (a new process: the plug-ins' memory starts empty)
     public static void Boot(System.Action setup) {
         Fresh.Boot();
         setup();
         GameData.Instance.Save();
+        PluginStubs.Reset();
         GameScene.Boot();
         Play.Wait(3.5f);
         Play.Tap("Title");
@@ -107,7 +108,10 @@ public class ClassicTests {
     public void Job4_PlayStage() {
         Fresh.MainMenu();
         Classic.OpenSet(1);
+        var tile = Classic.Tile(0).GetComponent<TweenPosition>();
+        var slide = (tile.from, tile.to, tile.transform.localPosition);
         Classic.PlayStage(0);
+        Assert.Equal(slide, (tile.from, tile.to, tile.transform.localPosition));  // the first run's tile keeps its place and slide
         var look = Play.Look();
         Assert.Contains("InGame/TimeMoves/Moves: 0 / 3", look);
         Assert.Contains("board 1x3:\n  1 green* 0/1\n  2 green 0/1\n  3 green* 0/1", look.Replace("\r", ""));
@@ -210,6 +214,27 @@ public class ClassicTests {
             Play.Tap("ScorePanel/Next");
         }
         Assert.Equal(13, hints.Count);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // Slip: the tutorial's traceback (stage 10) and solution (stage 11), used with none in stock once their bonus was taken
+    // on an earlier run, left the counts at -1.
+    [Fact]
+    public void TutorialPassWithNoneInStockSpendsNothing() {
+        Classic.Boot(() => { for (int i = 0; i < 10; i++) D.ClearedStage[i] = 7; D.isBonusA = D.isBonusB = 1; });
+        Classic.OpenSet(1);
+        Classic.PlayStage(10);
+        Play.Wait(5);
+        Play.Drag("Trackback", "5");
+        Play.Wait(1);
+        Assert.Equal(0, D.trackback);
+        Classic.Solve();
+        Play.Wait(1.5f);
+        Play.Tap("ScorePanel/Next");
+        Play.Wait(5);
+        Play.Drag("ColorSolution", "7");
+        Play.Wait(1);
+        Assert.Equal(0, D.colorSolution);
         Assert.Empty(Engine.Errors);
     }
 

@@ -37,4 +37,17 @@ public class EditorTests {
         Assert.Equal("1#2#6#3#8", string.Join("#", scu.solution));
         Assert.Empty(Engine.Errors);
     }
+
+    // Slip: a stage whose colour list ran past its tap order stopped loading halfway.
+    [Fact]
+    public void ColoursPastTheTapOrderAreDropped() {
+        EditorScene.Build();
+        Play.Wait(0.2f);
+        var scu = StageControllerUpgrade.Instance;
+        scu.stageList2.stageDefinition[1] = new StageDefinition { challenge = "1#2", color = "green#green#orange", stageSize = new Vector2(3, 3) };
+        Play.Tap("buttonstate1", "idx=1");
+        Assert.Equal("green#green", string.Join("#", scu.colorsolution));
+        Assert.True(GameObject.Find("2").GetComponent<PieceController>().isPioneer);
+        Assert.Empty(Engine.Errors);
+    }
 }

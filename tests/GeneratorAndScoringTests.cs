@@ -95,6 +95,20 @@ public class GeneratorAndScoringTests {
         Assert.Empty(Engine.Errors);
     }
 
+    // Slip: Reset cleared a released direction's priority before removing it by that priority, so it stayed blocked as well
+    // as free.
+    [Fact]
+    public void ResetFreesABlockedDirectionOnce() {
+        Generator();
+        var cell = new ArcadeTemplate { order = 3 };
+        cell.availableMovement.Add(new ArcadeDirectionTemplate { direction = ArcadeDirection.Bottom });
+        cell.PrisonDirection(new ArcadeDirectionTemplate { direction = ArcadeDirection.Top });
+        Assert.Single(cell.prisonedMovement);
+        cell.Reset();
+        Assert.Single(cell.availableMovement);
+        Assert.Empty(cell.prisonedMovement);
+    }
+
     static GameObjectHelper H => GameObjectHelper.Instance;
     static GameData.GameDataModel D => GameData.Instance.data;
 
@@ -114,7 +128,7 @@ public class GeneratorAndScoringTests {
         Assert.Equal(before + expected, A.pieceCount, 3);
     }
 
-    // Perfect within the budget, by streak (x1.5 ... x3 from the 8th on); Great within 0.18 s a challenge character over it;
+    // Perfect within the budget, by streak (x1.5 ... x3 from the 8th on); Great within 0.18 s a piece over it;
     // Cool later; both reset the streak; a challenge board (mult 2) counts double. Zen pays 1.35 + 0.35 per difficulty
     // step a piece, rounded up, into the score and the balance (twice with the doubler).
     [Fact]
@@ -125,10 +139,10 @@ public class GeneratorAndScoringTests {
         float[] coeff = { 1.5f, 2, 2.25f, 2.5f, 2.5f, 2.75f, 2.75f, 3, 3 };
         foreach (var c in coeff) Clear(0.01f, A.pieceCount, 10 * c);
         Assert.Equal(9, G.maxPerfectStreak);
-        Clear(-3.5f, A.pieceCount, 10);
+        Clear(-1.7f, A.pieceCount, 10);
         Assert.Equal(0, G.perfectStreak);
         Clear(0.01f, A.pieceCount, 15);
-        Clear(-3.7f, A.pieceCount, 7);
+        Clear(-1.9f, A.pieceCount, 7);
         Assert.Equal(new[] { 10, 1, 1 }, new[] { G.perfectCount, G.greatCount, G.coolCount });
         A.mult = 2;
         Clear(0.01f, A.pieceCount, 30);
