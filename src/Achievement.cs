@@ -125,6 +125,12 @@ public class Achievement : MonoBehaviour {
 		GooglePlayConnection.instance.addEventListener("player_connected", OnPlayerConnected);
 		GooglePlayManager.instance.addEventListener("achievements_loaded", OnAchievementLoaded);
 	}
+
+	// The Google Play managers outlive the scene, so the listeners go with this object.
+	void OnDestroy () {
+		GooglePlayConnection.instance.removeEventListener("player_connected", OnPlayerConnected);
+		GooglePlayManager.instance.removeEventListener("achievements_loaded", OnAchievementLoaded);
+	}
 	
 	// Update is called once per frame
 	void Update () {
@@ -261,7 +267,7 @@ public class Achievement : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Game Center version of Sync. Progress is a percent, so steps are estimated as progress times
+	/// Game Center version of Sync. Progress is a percent, so steps are estimated as that percent of
 	/// the step target. For example, 40% of 20 skips gives 8.
 	/// </summary>
 	void IOSSync() {
@@ -269,65 +275,65 @@ public class Achievement : MonoBehaviour {
 			for(int x=0; x<GameData.Instance.data.achievement.Length; x++) {
 				float numsteps = 0;
 				if(x == 26) {
-					numsteps = GameData.Instance.data.skipUsage - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) * 20f);
-					GameData.Instance.data.skipUsage = Mathf.Max(Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) * 20f), GameData.Instance.data.skipUsage);
+					numsteps = GameData.Instance.data.skipUsage - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) / 100f * 20f);
+					GameData.Instance.data.skipUsage = Mathf.Max(Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) / 100f * 20f), GameData.Instance.data.skipUsage);
 					if(GameData.Instance.data.achievement[x] == 0 && numsteps > 0f) {
-						// The submitted value adds raw steps to a percent.
-						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps, Achievement.Instance.data[x].id);
+						// The steps are turned into a percent of the target before they are added.
+						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps * 100f / 20f, Achievement.Instance.data[x].id);
 					}
 				}
 				else if(x == 30) {
 					// For indices 30, 32, 33, 36 and 37 the shared counter is not raised. The
 					// counter is raised only at the last achievement of each group, which is 31,
 					// 34 or 38.
-					numsteps = GameData.Instance.data.solutionUsage - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) * 5f);
+					numsteps = GameData.Instance.data.solutionUsage - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) / 100f * 5f);
 					if(GameData.Instance.data.achievement[x] == 0 && numsteps > 0f) {
-						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps, Achievement.Instance.data[x].id);
+						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps * 100f / 5f, Achievement.Instance.data[x].id);
 					}
 				}
 				else if(x == 31) {
-					numsteps = GameData.Instance.data.solutionUsage - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) * 50f);
-					GameData.Instance.data.solutionUsage = Mathf.Max(Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) * 50f), GameData.Instance.data.solutionUsage);
+					numsteps = GameData.Instance.data.solutionUsage - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) / 100f * 50f);
+					GameData.Instance.data.solutionUsage = Mathf.Max(Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) / 100f * 50f), GameData.Instance.data.solutionUsage);
 					if(GameData.Instance.data.achievement[x] == 0 && numsteps > 0f) {
-						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps, Achievement.Instance.data[x].id);
+						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps * 100f / 50f, Achievement.Instance.data[x].id);
 					}
 				}
 				else if(x == 32) {
-					numsteps = GameData.Instance.data.timeExtenderUsage - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) * 3f);
+					numsteps = GameData.Instance.data.timeExtenderUsage - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) / 100f * 3f);
 					if(GameData.Instance.data.achievement[x] == 0 && numsteps > 0f) {
-						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps, Achievement.Instance.data[x].id);
+						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps * 100f / 3f, Achievement.Instance.data[x].id);
 					}
 				}
 				else if(x == 33) {
-					numsteps = GameData.Instance.data.timeExtenderUsage - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) * 10f);
+					numsteps = GameData.Instance.data.timeExtenderUsage - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) / 100f * 10f);
 					if(GameData.Instance.data.achievement[x] == 0 && numsteps > 0f) {
-						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps, Achievement.Instance.data[x].id);
+						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps * 100f / 10f, Achievement.Instance.data[x].id);
 					}
 				}
 				else if(x == 34) {
-					numsteps = GameData.Instance.data.timeExtenderUsage - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) * 50f);
-					GameData.Instance.data.timeExtenderUsage = Mathf.Max(Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) * 50f), GameData.Instance.data.timeExtenderUsage);
+					numsteps = GameData.Instance.data.timeExtenderUsage - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) / 100f * 50f);
+					GameData.Instance.data.timeExtenderUsage = Mathf.Max(Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) / 100f * 50f), GameData.Instance.data.timeExtenderUsage);
 					if(GameData.Instance.data.achievement[x] == 0 && numsteps > 0f) {
-						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps, Achievement.Instance.data[x].id);
+						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps * 100f / 50f, Achievement.Instance.data[x].id);
 					}
 				}
 				else if(x == 36) {
-					numsteps = GameData.Instance.data.arcadeCount - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) * 20f);
+					numsteps = GameData.Instance.data.arcadeCount - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) / 100f * 20f);
 					if(GameData.Instance.data.achievement[x] == 0 && numsteps > 0f) {
-						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps, Achievement.Instance.data[x].id);
+						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps * 100f / 20f, Achievement.Instance.data[x].id);
 					}
 				}
 				else if(x == 37) {
-					numsteps = GameData.Instance.data.arcadeCount - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) * 100f);
+					numsteps = GameData.Instance.data.arcadeCount - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) / 100f * 100f);
 					if(GameData.Instance.data.achievement[x] == 0 && numsteps > 0f) {
-						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps, Achievement.Instance.data[x].id);
+						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps * 100f / 100f, Achievement.Instance.data[x].id);
 					}
 				}
 				else if(x == 38) {
-					numsteps = GameData.Instance.data.arcadeCount - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) * 500f);
-					GameData.Instance.data.arcadeCount = Mathf.Max(Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) * 500f), GameData.Instance.data.arcadeCount);
+					numsteps = GameData.Instance.data.arcadeCount - Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) / 100f * 500f);
+					GameData.Instance.data.arcadeCount = Mathf.Max(Mathf.CeilToInt(GameCenterManager.getAchievementProgress(data[x].id) / 100f * 500f), GameData.Instance.data.arcadeCount);
 					if(GameData.Instance.data.achievement[x] == 0 && numsteps > 0f) {
-						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps, Achievement.Instance.data[x].id);
+						GameCenterManager.submitAchievement(GameCenterManager.getAchievementProgress(Achievement.Instance.data[x].id) + numsteps * 100f / 500f, Achievement.Instance.data[x].id);
 					}
 				}
 					// The achievement counts as unlocked at 100 percent progress or more.

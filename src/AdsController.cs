@@ -65,12 +65,13 @@ public class AdsController : MonoBehaviour {
 	public int AdShown;
 
 	/// <summary>
-	/// A second instance logs and keeps its default-less state; only the first becomes Instance and
-	/// gets settings.
+	/// A second instance logs and is destroyed before its Start subscribes to the ad networks; only
+	/// the first becomes Instance and gets settings.
 	/// </summary>
 	void Awake(){
 		if(instance != null){
 			Debug.LogError("Multiple instances");
+			Destroy(this);
 			return;
 		}
 		instance = this;
@@ -168,6 +169,31 @@ public class AdsController : MonoBehaviour {
 		Chartboost.didDismissInterstitial += didDismissInterstitial;
 		Chartboost.didCloseInterstitial += didCloseInterstitial;
 		Invoke("ReloadCB",5);
+	}
+
+	/// <summary>
+	/// The ad networks outlive the scene: a reloaded scene's controller subscribes anew, so this one
+	/// lets go of what Start and InitVungle subscribed.
+	/// </summary>
+	void OnDestroy(){
+		SA_Singleton<AndroidAdMobController>.instance.removeEventListener("on_interstitial_ad_loaded", OnInterstisialsLoaded);
+		SA_Singleton<AndroidAdMobController>.instance.removeEventListener("on_interstitial_ad_opened", OnInterstisialsOpen);
+		Vungle.onAdStartedEvent -= HandleonAdStartedEvent;
+		Vungle.onCachedAdAvailableEvent -= HandleonCachedAdAvailableEvent;
+		Vungle.onAdViewedEvent -= HandleonAdViewedEvent;
+		ADCAdManager.RemoveOnVideoStartedMethod(onVideoStarted);
+		ADCAdManager.RemoveOnAdAvailabilityChangeMethod(onAdAvailabilityChange);
+		ADCAdManager.RemoveOnV4VCResultMethod(CheckADCIncentive);
+		AdBuddizManager.didFailToShowAd -= DidFailToShowAd;
+		AdBuddizManager.didCacheAd -= DidCacheAd;
+		AdBuddizManager.didShowAd -= DidShowAd;
+		AdBuddizManager.didClick -= DidClick;
+		AdBuddizManager.didHideAd -= DidHideAd;
+		Chartboost.didDisplayInterstitial -= didDisplayInterstitial;
+		Chartboost.shouldDisplayInterstitial -= shouldDisplayInterstitial;
+		Chartboost.didClickInterstitial -= didClickInterstitial;
+		Chartboost.didDismissInterstitial -= didDismissInterstitial;
+		Chartboost.didCloseInterstitial -= didCloseInterstitial;
 	}
 
 	void load(){

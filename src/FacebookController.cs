@@ -32,6 +32,13 @@ public class FacebookController : MonoBehaviour {
 		SPFacebook.instance.Init();
 	}
 
+	// Facebook outlives the scene, so the listeners go with this object.
+	void OnDestroy() {
+		SPFacebook.instance.removeEventListener(SPFacebook.FACEBOOK_AUTH_SUCCESS, OnAuth);
+		SPFacebook.instance.removeEventListener(SPFacebook.FACEBOOK_USER_DATA_LOADED, OnUserDataLoaded);
+		SPFacebook.instance.removeEventListener(SPFacebook.FACEBOOK_FRIENDS_DATA_LOADED, OnFriendsLoaded);
+	}
+
 	public void Connect() {
 		SPFacebook.instance.Login();
 	}

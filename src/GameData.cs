@@ -302,6 +302,11 @@ public class GameData : MonoBehaviour {
 		instance = null;
 	}
 
+	// The notification manager outlives the scene, so the listener goes with this object.
+	void OnDestroy() {
+		AndroidNotificationManager.instance.OnNotificationIdLoaded -= OnNotificationIdLoaded;
+	}
+
 	void OnNotificationIdLoaded (int notificationid)
 	{
 		if (notificationid == -1)

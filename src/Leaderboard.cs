@@ -33,6 +33,11 @@ public class Leaderboard : MonoBehaviour {
 		GameObjectHelper.Instance.LeaderboardContainer.onFinished.Add(new EventDelegate(this, "Refresh"));
 	}
 
+	// Google Play outlives the scene, so the listener goes with this object.
+	void OnDestroy() {
+		GooglePlayManager.instance.removeEventListener("score_request_received", OnScoresLoaded);
+	}
+
 	/// <summary>
 	/// The next weekly reset: Sunday 08:00:01 UTC, in local time.
 	/// </summary>

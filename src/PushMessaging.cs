@@ -12,6 +12,13 @@ public class PushMessaging : MonoBehaviour {
 		
 		SA_Singleton<GoogleCloudMessageService>.instance.RgisterDevice();
 	}
+
+	// The service outlives the scene, so the listeners go with this object.
+	void OnDestroy() {
+		SA_Singleton<GoogleCloudMessageService>.instance.removeEventListener ("cloud_message_service_registration_failed", OnRegFailed);
+		SA_Singleton<GoogleCloudMessageService>.instance.removeEventListener ("cloud_message_service_registration_recived", OnRegstred);
+		SA_Singleton<GoogleCloudMessageService>.instance.removeEventListener ("cloud_message_loaded", OnMessageLoaded);
+	}
 	
 	
 	//--------------------------------------

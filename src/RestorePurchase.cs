@@ -10,6 +10,11 @@ public class RestorePurchase : MonoBehaviour {
 	void Start () {
 		GoogleCloudManager.instance.addEventListener("state_conflict", OnStateConflict);
 	}
+
+	// The cloud manager outlives the scene, so the listener goes with this object.
+	void OnDestroy () {
+		GoogleCloudManager.instance.removeEventListener("state_conflict", OnStateConflict);
+	}
 	
 	// Update is called once per frame
 	void Update () {

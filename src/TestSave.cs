@@ -20,6 +20,15 @@ public class TestSave : MonoBehaviour {
 		SA_Singleton<GoogleCloudManager>.instance.addEventListener("state_conflict", OnStateConflict);
 		SA_Singleton<GooglePlayConnection>.instance.connect();
 	}
+
+	// The manager outlives the scene, so the listeners go with this object.
+	void OnDestroy () {
+		SA_Singleton<GoogleCloudManager>.instance.removeEventListener("state_updated", OnStateUpdated);
+		SA_Singleton<GoogleCloudManager>.instance.removeEventListener("state_loaded", OnStateLoaded);
+		SA_Singleton<GoogleCloudManager>.instance.removeEventListener("key_deleted", OnStateDeleted);
+		SA_Singleton<GoogleCloudManager>.instance.removeEventListener("state_resolved", OnStateUpdated);
+		SA_Singleton<GoogleCloudManager>.instance.removeEventListener("state_conflict", OnStateConflict);
+	}
 	
 	// Update is called once per frame
 	void Update () {

@@ -386,6 +386,13 @@ public class MenuTests {
         Assert.Equal(GameState.TITLE, H.gameState);
         Assert.Equal(balance, D.Balance);
         Tap("Title", 1, GameState.MAINMENU);
+        // the ad networks answer only the new scene's controller: a video pays once
+        Tap("Container/Store", 1, GameState.STORE);
+        Vungle.MakeAdAvailableForTest();
+        Play.Wait(1);
+        Play.Tap("StoreObject/Store/FreePoints");
+        Play.Wait(0.2f);
+        Assert.Equal(balance + 500, D.Balance);
         Assert.Empty(Engine.Errors);
     }
 }

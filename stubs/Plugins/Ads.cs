@@ -12,6 +12,9 @@ namespace AdColony {
 		public static void AddOnVideoStartedMethod(Action method) { videoStarted += method; }
 		public static void AddOnAdAvailabilityChangeMethod(Action<bool, string> method) { availabilityChange += method; }
 		public static void AddOnV4VCResultMethod(Action<bool, string, int> method) { v4vcResult += method; }
+		public static void RemoveOnVideoStartedMethod(Action method) { videoStarted -= method; }
+		public static void RemoveOnAdAvailabilityChangeMethod(Action<bool, string> method) { availabilityChange -= method; }
+		public static void RemoveOnV4VCResultMethod(Action<bool, string, int> method) { v4vcResult -= method; }
 		public static string GetZoneIdByKey(string zoneKey) { return zoneKey; }
 		public static bool IsVideoAvailableByZoneKey(string zoneKey) { return availableZone == zoneKey; }
 
